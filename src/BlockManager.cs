@@ -44,7 +44,7 @@ public class BlockManager : MonoBehaviour {
 	public void save(GameService.BOOT boot) {
 		// A new game resets the id counter to 1 and writes no board or wait-list data, so any
 		// earlier board keys stay in storage untouched.
-		if (boot == GameService.BOOT.NEW) {
+		if (boot == GameService.BOOT.INIT) {
 			SaveWrapper.setInt(KeyDefine.LAST_BLOCK_ID, 1);
 		} else {
 			SaveWrapper.setInt(KeyDefine.LAST_BLOCK_ID, last_block_id);

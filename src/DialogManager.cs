@@ -8,7 +8,7 @@ public class DialogManager : MonoBehaviour
 {
 	
 	//ダイアログのボタン名
-	public static string OK = "OK";
+	public const string OK = "OK";
 	public static string CANCEL = "CANCEL";
 	//キャンセルのインデックス
 	public static int CANCEL_INDEX = 1;

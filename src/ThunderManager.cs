@@ -50,7 +50,7 @@ public class ThunderManager : MonoBehaviour {
     // ブロック探索
     foreach (Transform child in obj.transform) {
       Block.BlockInfo info = child.GetComponent<Block>().info;
-      if (info.type == Block.Type.NORMAL) {
+      if (info.type == Block.Type.RED) {
         targetBlockList.Add(child);
         if (target_num++ >= TARGET_MAX_NUM) break;
       }

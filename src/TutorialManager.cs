@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.CustomPlugins;
 
-using Block;
 using UnityEngine.Assertions;
 /** @file
  *  @brief チュートリアルを管理するクラスを実装しています。
@@ -419,7 +418,7 @@ public class TutorialManager : MonoBehaviour
 
 		if (is_appeal)
 		{
-			bc.animator.levelUp(tmpObj);
+			bc.animator.levelUp(tmpObj, info.level);
 		}		
 	}
 
@@ -446,7 +445,7 @@ public class TutorialManager : MonoBehaviour
 		// Every child with a matching id is changed, not just the first. If no child matches,
 		// nothing happens.
 		foreach (Transform n in blockList.transform) {
-			Block.Block s	= ( Block.Block ) n.GetComponent<Block.Block>();
+			Block s	= ( Block ) n.GetComponent<Block>();
 			if (id == s.info.id) {
 				s.info.is_touchable = is_touchable;
 			}

@@ -66,9 +66,9 @@ namespace Sick {
 		//ラスト音楽のセーブ
 		//ゲーム破棄にも使う
 		public void save(GameService.BOOT boot){
-			// An INITIAL boot stores START_ID so the next init starts from the first track; any
+			// An INIT boot stores START_ID so the next init starts from the first track; any
 			// other boot keeps the current id.
-			if( boot == GameService.BOOT.INITIAL ) {
+			if( boot == GameService.BOOT.INIT ) {
 				//データ
 				SaveWrapper.setInt(KeyDefine.LAST_MUSIC_ID, START_ID);
 			}else{

@@ -93,7 +93,7 @@ namespace Sick {
                     // Read when the button is pressed, so the current thunder target limit is
                     // shown.
                     string s = this.bc.thunder.TARGET_MAX_NUM.ToString();
-                    param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE03", word_stone) + "\n\n" + StringManager.Instance.get("USE_THUNDER_MESSAGE01", word_stone, s);
+                    param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE03", word_stone) + "\n\n" + StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[] { word_stone, s });
                     param.buttonNames = new string[1]
                     {
                         DialogManager.OK
