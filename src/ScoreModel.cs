@@ -104,6 +104,7 @@ public class ScoreModel : SingletonMonoBehaviour<ScoreModel> {
     high_score = Mathf.Min(high_score, MAX_VAL);
     high_score = Mathf.Max(high_score, MIN_VAL);
     SaveWrapper.setInt(KeyDefine.HIGH_SCORE, high_score);
+    NotificationCenter.DefaultCenter.PostNotification(this, "onBestScoreChange");
     this._scoreNotification();
   }
 
@@ -159,6 +160,7 @@ public class ScoreModel : SingletonMonoBehaviour<ScoreModel> {
     calc_score = Mathf.Max(calc_score, MIN_VAL);
     this.total_all_score = calc_score;
     SaveWrapper.setInt(KeyDefine.TOTAL_ALL_SCORE, this.total_all_score);
+    NotificationCenter.DefaultCenter.PostNotification(this, "onTotalScoreChange");
     this._scoreNotification();
   }
 
