@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Levels.Example
+{
+	/// <summary>
+	/// dotnet run --project example [-- --data DIR --lang ja|en|de|kr|zh_Hans|zh_Hant --seed N --scene main|adtest|debugtest]
+	/// Starts the game and reads a player's commands from standard input, one a line; end of input
+	/// closes the app.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string data = "save", lang = "en", scene = "main";
+			int seed = Environment.TickCount;
+			for (int i = 0; i + 1 < args.Length; i += 2) {
+				switch (args[i]) {
+					case "--data": data = args[i + 1]; break;
+					case "--lang": lang = args[i + 1]; break;
+					case "--seed": seed = int.Parse(args[i + 1]); break;
+					case "--scene": scene = args[i + 1]; break;
+					default:
+						Console.Error.WriteLine("unknown option " + args[i]);
+						return 2;
+				}
+			}
+			Directory.CreateDirectory(data);
+			Game.Start(Path.GetFullPath(data), Language(lang), seed, scene);
+			string line;
+			while (!Host.HasQuit && (line = Console.ReadLine()) != null) {
+				Game.Do(line);
+			}
+			if (!Host.HasQuit) Host.Quit();
+			return 0;
+		}
+
+		/// <summary>The device language that gives each of the game's text columns.</summary>
+		public static SystemLanguage Language(string code)
+		{
+			switch (code) {
+				case "ja": return SystemLanguage.Japanese;
+				case "de": return SystemLanguage.German;
+				case "kr": return SystemLanguage.Korean;
+				case "zh_Hans": return SystemLanguage.ChineseSimplified;
+				case "zh_Hant": return SystemLanguage.ChineseTraditional;
+				default: return SystemLanguage.English;
+			}
+		}
+	}
+}
