@@ -233,6 +233,7 @@ namespace Levels.Example
 			sb.AppendLine("texts:");
 			foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>()) {
 				if (!text.enabled || string.IsNullOrEmpty(text.text) || text.color.a < 0.01f || !_onScreen(text.transform)) continue;
+				if (Build.PathOf(text.transform).StartsWith("BlockList/")) continue; // the board shows the blocks' levels
 				sb.Append("  ").Append(Build.PathOf(text.transform)).Append(": ").AppendLine(text.text.Replace("\n", " / "));
 			}
 			return sb.ToString().TrimEnd();
