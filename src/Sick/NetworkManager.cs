@@ -32,6 +32,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start() {
+    refreshConfig();
   }
 	/// <summary>
 	/// サバ管からconfig情報をロードし保存する	
