@@ -55,7 +55,7 @@ public class ThunderManager : MonoBehaviour {
         if (target_num++ >= TARGET_MAX_NUM) break;
       }
     }
-    return target_num;
+    return targetBlockList.Count;
   }
 
   /// <summary>
