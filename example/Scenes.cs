@@ -68,7 +68,8 @@ namespace Levels.Example
 		public static void DebugTest()
 		{
 			_camera();
-			Obj("CommonClasses", null, typeof(Sick.MasterManager));
+			Obj("GameService", null);
+			Obj("CommonClasses", null, typeof(Sick.MasterManager), typeof(CommonClasses));
 			var block = Sprite("TestBlock", null, "Sprite/block/block_blue");
 			Sprite("Icon", block.transform);
 			Obj("DebugTest", null, typeof(Sick.DebugTest));
@@ -103,7 +104,9 @@ namespace Levels.Example
 			var scores = UI("Scores", ui).transform;
 			Label("CurrentScore", scores).gameObject.AddComponent<ShowCountCycle>();
 			Label("TotalScore", scores).gameObject.AddComponent<ShowCountCycle>();
-			Label("Text", UI("Stone", scores).transform).gameObject.AddComponent<ShowCountCycle>();
+			// The stone counter is the shop's button.
+			var stone = Button("Stone", scores, null, () => _ui().onButtonClick("purchase"));
+			stone.transform.Find("Text").gameObject.AddComponent<ShowCountCycle>();
 			records.Find("HighScore/Text").gameObject.AddComponent<ShowCountCycle>();
 			var buttons = UI("Buttons", ui).transform;
 			Picture("Icon", Button("MenuButton", buttons, null, () => _ui().onButtonClick("menu_open")).transform, "Sprite/ui/menu");
@@ -127,9 +130,15 @@ namespace Levels.Example
 				UI("Toggle", sw, typeof(Image), typeof(Toggle));
 			}
 			var menuList = UI("List", UI("ScrollView", menuView).transform).transform;
+			foreach (var (tab, key) in new[] { ("record", "MENU_RECORD"), ("collection", "MENU_COLLECTION"), ("mission", "MENU_MISSION"), ("other", "MENU_LINKS") }) {
+				Button(tab, menuList, key, () => {
+					GameObject.Find("CommonClasses").GetComponent<Sick.BasicRowManager>().createRowsFromMaster(tab);
+					_ui().onButtonClick("item_open");
+				});
+			}
 			foreach (var (name, key) in new[] {
-				("purchase", "MENU_SHOP"), ("tutorial", "MENU_TUTORIAL"), ("review", "MENU_REVIEW"),
-				("mail", "MENU_MAIL"), ("restore", "MENU_RESTORE"), ("interruption", "MENU_QUIT") }) {
+				("tutorial", "MENU_TUTORIAL"), ("review", "MENU_REVIEW"), ("mail", "MENU_MAIL"),
+				("restore", "MENU_RESTORE"), ("interruption", "MENU_QUIT") }) {
 				Button(name, menuList, key, () => _ui().onButtonClick(name));
 			}
 			foreach (var (name, key) in new[] { ("adtype", "MENU_AD_TYPE"), ("adshow", "MENU_AD_SHOW"), ("thunder", "MENU_THUNDER") }) {
