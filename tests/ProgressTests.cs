@@ -164,6 +164,20 @@ namespace Levels.Tests
 			Assert.False(Done(mission + 1));
 		}
 
+		[Fact]
+		public void TheScoreMissionsCompleteInPlayAsTheScoresPassTheirValue()
+		{
+			using var play = Playing(() => SaveWrapper.setInt(KeyDefine.TOTAL_ALL_SCORE, 997));
+			Common.score.setCurrentScore(297);
+			Assert.False(Done(401) || Done(501));
+
+			Pair(B.Type.BLUE, 1, B.Type.YELLOW, 1);
+			play.Do("swipe 0 0 right");
+
+			Assert.True(Done(401) && Open(402), "total score 1000");
+			Assert.True(Done(501) && Open(502), "best score 300");
+		}
+
 		static bool Goal(int i) => SaveWrapper.getBool(KeyDefine.TUTORIAL_IS_COMPLETE_ACHIVEMENT_ID_ + i);
 
 		[Fact]
