@@ -3,6 +3,7 @@ using System.Linq;
 using Levels.Example;
 using UnityEngine;
 using Xunit;
+using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
@@ -93,7 +94,7 @@ namespace Levels.Tests
 		{
 			using var play = new Play();
 			play.FinishTutorial();
-			var bc = Classes();
+			var bc = Classes;
 			var counts = play.Board().Values.GroupBy(c => c).ToDictionary(g => g.Key, g => g.Count());
 			Assert.Equal(new Dictionary<string, int> { ["R1"] = 4, ["R2"] = 2, ["B1"] = 9, ["Y1"] = 10 }, counts); // reds: LevelMaster counts 1-6
 			Assert.Equal(Seed1Board, Rows(play));
@@ -172,7 +173,7 @@ namespace Levels.Tests
 		{
 			using var play = new Play();
 			play.FinishTutorial().Do("press OK");
-			var mover = Classes().mover;
+			var mover = Classes.mover;
 			var from = At(0, 0);
 			var to = At(1, 0);
 			Set(from, fromType, fromLevel);
@@ -200,7 +201,7 @@ namespace Levels.Tests
 		{
 			using var play = new Play();
 			play.FinishTutorial();
-			var mover = Classes().mover;
+			var mover = Classes.mover;
 			var from = At(2, 2);
 			var to = At(2 + dCol, 2 + dRow);
 			Set(from, "B", 1);
@@ -235,11 +236,6 @@ namespace Levels.Tests
 			Assert.DoesNotContain(after[(c, r)], before.Values);
 			Assert.Equal(expected.OrderBy(p => p.Key), after.OrderBy(p => p.Key));
 			Assert.Equal(0, Host.ExceptionCount);
-		}
-
-		static BlockClasses Classes()
-		{
-			return GameObject.Find("BlockClasses").GetComponent<BlockClasses>();
 		}
 
 		static global::Block At(int col, int row)

@@ -4,6 +4,7 @@ using Levels.Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Levels.Tests.Play;
 using B = global::Block;
 
 namespace Levels.Tests

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
@@ -27,8 +28,6 @@ namespace Levels.Tests
 			play.Start();
 			return play;
 		}
-
-		protected static CommonClasses Common => GameObject.Find("CommonClasses").GetComponent<CommonClasses>();
 	}
 
 	/// <summary>Jobs 11 (menu), 12 (item lists) and 13 (stone shop).</summary>

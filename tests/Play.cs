@@ -27,6 +27,10 @@ namespace Levels.Tests
 			"swipe 0 1 right", "wait 10", "swipe 1 0 up", "wait 8", "swipe 1 1 left", "wait 10",
 		};
 
+		/// <summary>The scene's shared lookup points, once the game has started.</summary>
+		public static CommonClasses Common => GameObject.Find("CommonClasses").GetComponent<CommonClasses>();
+		public static BlockClasses Classes => GameObject.Find("BlockClasses").GetComponent<BlockClasses>();
+
 		public Play(SystemLanguage language = SystemLanguage.English, int seed = 1, string scene = "main")
 		{
 			_language = language;

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Levels.Tests.Play;
 using B = global::Block;
 
 namespace Levels.Tests

@@ -3,6 +3,7 @@ using System.Linq;
 using Levels.Example;
 using UnityEngine;
 using Xunit;
+using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
@@ -48,7 +49,7 @@ namespace Levels.Tests
 				Assert.Equal(new[] { info.id, info.col_pos, info.row_pos, info.level, (int)info.type, info.rarity, info.value },
 					SaveWrapper.getList<int>(KeyDefine.SAVE_BLOCK_ID_ + info.col_pos + info.row_pos));
 			}
-			var queue = Classes().generator.waitBlockInfoList;
+			var queue = Classes.generator.waitBlockInfoList;
 			Assert.Equal(24, SaveWrapper.getInt(KeyDefine.SAVE_WAIT_BLOCK_COUNT));
 			for (int i = 0; i < queue.Count; i++) {
 				var info = queue[i];
@@ -68,7 +69,7 @@ namespace Levels.Tests
 			play.Start();
 			Assert.Equal(board, play.Board());
 			play.Do("press OK", "swipe 3 4 right");
-			var generator = Classes().generator;
+			var generator = Classes.generator;
 			var dealt = generator.waitBlockInfoList.Append(Game.Blocks().Single(b => b.info.col_pos == 0 && b.info.row_pos == 4).info);
 			var ids = Game.Blocks().Select(b => b.info.id).Concat(generator.waitBlockInfoList.Select(i => i.id)).ToList();
 			Assert.Equal(ids.Count, ids.Distinct().Count()); // the id counter resumed too
@@ -97,15 +98,10 @@ namespace Levels.Tests
 			Assert.False(SaveWrapper.getBool("no_such_key"));
 		}
 
-		static BlockClasses Classes()
-		{
-			return GameObject.Find("BlockClasses").GetComponent<BlockClasses>();
-		}
-
 		/// <summary>What a resume must bring back: board, queue, turn, score, max levels and the music track.</summary>
 		static string Snapshot(Play play)
 		{
-			var bc = Classes();
+			var bc = Classes;
 			var board = Game.Blocks().Select(b => b.info).OrderBy(i => i.col_pos).ThenBy(i => i.row_pos)
 				.Select(i => i.col_pos + "," + i.row_pos + "=" + i.id + ":" + i.type + i.level + "/" + i.rarity);
 			var queue = bc.generator.waitBlockInfoList.Select(i => i.id + ":" + i.type + i.level + "/" + i.rarity);

@@ -3,6 +3,7 @@ using System.Linq;
 using Levels.Example;
 using UnityEngine;
 using Xunit;
+using static Levels.Tests.Play;
 using B = global::Block;
 
 namespace Levels.Tests
@@ -10,9 +11,6 @@ namespace Levels.Tests
 	/// <summary>Set-up shared by ScoreTests, ProgressTests and GameOverTests.</summary>
 	public abstract class GameTest
 	{
-		protected static CommonClasses Common => GameObject.Find("CommonClasses").GetComponent<CommonClasses>();
-		protected static BlockClasses Bc => GameObject.Find("BlockClasses").GetComponent<BlockClasses>();
-
 		/// <summary>A phone past the demo (and the beginner goals unless goalsDone is false), in a new game; before sets saved values.</summary>
 		protected static Play Playing(Action before = null, bool goalsDone = true)
 		{
@@ -31,7 +29,7 @@ namespace Levels.Tests
 		protected static void Set(int col, int row, B.Type type, int level)
 		{
 			var block = Game.Blocks().First(b => b.info.col_pos == col && b.info.row_pos == row);
-			Bc.manager.updateBlockInfo(block.gameObject, new B.BlockInfo { type = type, level = level });
+			Classes.manager.updateBlockInfo(block.gameObject, new B.BlockInfo { type = type, level = level });
 		}
 
 		/// <summary>Puts the two blocks at (0,0) and (1,0), for "swipe 0 0 right".</summary>
@@ -44,7 +42,7 @@ namespace Levels.Tests
 		/// <summary>The next block to come in from the edge.</summary>
 		protected static void Incoming(B.Type type, int level)
 		{
-			Bc.generator.waitBlockInfoList.Insert(0, new B.BlockInfo { id = 900, type = type, level = level });
+			Classes.generator.waitBlockInfoList.Insert(0, new B.BlockInfo { id = 900, type = type, level = level });
 		}
 	}
 

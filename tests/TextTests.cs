@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {

@@ -5,6 +5,7 @@ using System.Reflection;
 using Area730.Notifications;
 using UnityEngine;
 using Xunit;
+using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
