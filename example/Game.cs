@@ -40,6 +40,10 @@ namespace Levels.Example
 		/// <summary>
 		/// A start is a new process: the game's static fields begin again from their initializers, as
 		/// they do when the phone launches the app (the tests start it many times in one process).
+		/// The first start records each field's value after its type initializer; later starts put those
+		/// values back. That is a fresh start while no static field begins with an object that the game
+		/// then changes (none does: they hold strings, numbers and lazily made instances); the generic
+		/// singletons' instances are left, and are found destroyed.
 		/// </summary>
 		static void _freshStatics()
 		{

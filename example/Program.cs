@@ -15,7 +15,11 @@ namespace Levels.Example
 		{
 			string data = "save", lang = "en", scene = "main";
 			int seed = Environment.TickCount;
-			for (int i = 0; i + 1 < args.Length; i += 2) {
+			for (int i = 0; i < args.Length; i += 2) {
+				if (i + 1 == args.Length) {
+					Console.Error.WriteLine("option " + args[i] + " needs a value");
+					return 2;
+				}
 				switch (args[i]) {
 					case "--data": data = args[i + 1]; break;
 					case "--lang": lang = args[i + 1]; break;
@@ -30,7 +34,12 @@ namespace Levels.Example
 			Game.Start(Path.GetFullPath(data), Language(lang), seed, scene);
 			string line;
 			while (!Host.HasQuit && (line = Console.ReadLine()) != null) {
-				Game.Do(line);
+				try {
+					Game.Do(line);
+				} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
+					Host.Print("(can't read \"" + line + "\": " + e.Message + ")");
+					Game.Do("help");
+				}
 			}
 			if (!Host.HasQuit) Host.Quit();
 			return 0;
