@@ -23,9 +23,10 @@ namespace DG.Tweening {
 		internal LoopType loopType = LoopType.Restart;
 		internal Ease ease = Ease.OutQuad;      // the plug-in's default ease
 		internal TweenCallback onComplete;
-		internal bool paused, started, completeFired, inSequence, killed;
+		internal bool paused, started, completeFired, killed;
 		internal float elapsed;                 // time played when run on its own
 		internal float lastTime;                // last time it was set to (for sequences)
+		internal int loop;                      // the loop it was last set in
 
 		internal abstract float Duration { get; }
 		internal abstract void Startup();               // takes the start value
@@ -35,14 +36,17 @@ namespace DG.Tweening {
 		internal virtual bool Alive => !killed && (!HasTarget || target != null);
 		internal float FullDuration => loops < 0 ? float.PositiveInfinity : delay + Duration * Math.Max(loops, 1);
 
-		/// <summary>Sets the tween to a time (delay and loops included); returns true once it has reached its end.</summary>
+		/// <summary>
+		/// Sets the tween to a time (delay and loops included); returns true once it has reached its end.
+		/// A zero-length tween is at its end as soon as its delay is over.
+		/// </summary>
 		internal bool Goto(float time) {
-			if (time <= delay && !(Duration <= 0 && delay <= 0)) {
+			float t = time - delay, d = Duration;
+			if (t < 0 || (t == 0 && d > 0)) {
 				if (started) Render(0);
 				return false;
 			}
 			if (!started) { started = true; Startup(); }
-			float t = time - delay, d = Duration;
 			int count = Math.Max(loops, 1);
 			bool done = loops >= 0 && (d <= 0 || t >= d * count);
 			int loop; float fraction;
@@ -50,6 +54,7 @@ namespace DG.Tweening {
 			else if (done) { loop = count - 1; fraction = 1; }
 			else { loop = (int)Math.Floor(t / d); fraction = (t - loop * d) / d; }
 			if (loopType == LoopType.Yoyo && loop % 2 == 1) fraction = 1 - fraction;
+			this.loop = loop;
 			Render(fraction);
 			return done;
 		}
@@ -77,11 +82,10 @@ namespace DG.Tweening {
 		internal override void Startup() { startup(); }
 		internal override void Render(float fraction) { render(Eases.Evaluate(ease, fraction)); }
 
-		/// <summary>Creates and starts a tween; a zero-length one applies its end value at once.</summary>
+		/// <summary>Creates and starts a tween; it takes its start value on the next update (a zero-length one its end value).</summary>
 		internal static Tweener Start(UnityEngine.Object target, float duration, Action startup, Action<float> render) {
 			var t = new Tweener(target, duration, startup, render);
 			TweenRunner.Add(t);
-			if (duration <= 0) { t.started = true; t.Startup(); t.Render(1); }
 			return t;
 		}
 	}
@@ -91,6 +95,7 @@ namespace DG.Tweening {
 		class Item { public float at; public Tween tween; }
 		readonly List<Item> items = new List<Item>();
 		float end, lastAppendAt;
+		int playedLoop;
 
 		internal Sequence() { ease = Ease.Linear; }
 
@@ -112,7 +117,6 @@ namespace DG.Tweening {
 
 		Sequence Insert(float at, Tween t, bool isAppend) {
 			TweenRunner.Remove(t);
-			t.inSequence = true;
 			items.Add(new Item { at = at, tween = t });
 			if (isAppend) lastAppendAt = at;
 			end = Math.Max(end, at + t.FullDuration);
@@ -123,8 +127,16 @@ namespace DG.Tweening {
 
 		internal override void Render(float fraction) {
 			float p = fraction * end;
+			// A new loop plays the zero-length children again.
+			if (loop != playedLoop) {
+				playedLoop = loop;
+				foreach (var i in items) {
+					if (i.tween.FullDuration <= 0) i.tween.completeFired = false;
+				}
+			}
 			// Children going back (a restarted loop) rewind last-first, so the first one's start value wins;
-			// then children going forward play in order. Children whose time does not change are left alone.
+			// then children going forward play in order. Children whose time does not change are left alone,
+			// but a zero-length child completes once the sequence reaches its place.
 			for (int n = items.Count - 1; n >= 0; n--) {
 				var i = items[n];
 				float time = Clamp(p - i.at, i.tween.FullDuration);
@@ -136,7 +148,8 @@ namespace DG.Tweening {
 			}
 			foreach (var i in items.ToArray()) {
 				float time = Clamp(p - i.at, i.tween.FullDuration);
-				if (time > i.tween.lastTime && i.tween.Alive) {
+				bool reached = p >= i.at && i.tween.FullDuration <= 0 && !i.tween.completeFired;
+				if ((time > i.tween.lastTime || reached) && i.tween.Alive) {
 					i.tween.lastTime = time;
 					if (i.tween.Goto(time)) i.tween.FireComplete();
 				}
@@ -150,12 +163,12 @@ namespace DG.Tweening {
 	internal static class TweenRunner {
 		static readonly List<Tween> active = new List<Tween>();
 
-		internal static void Add(Tween t) {
-			// Re-subscribing each time keeps exactly one subscription whatever the host does with its events.
-			Host.FrameTick -= Update; Host.FrameTick += Update;
-			Host.Resetting -= Clear; Host.Resetting += Clear;
-			active.Add(t);
+		static TweenRunner() {
+			Host.FrameTick += Update;
+			Host.Resetting += Clear;
 		}
+
+		internal static void Add(Tween t) { active.Add(t); }
 
 		internal static void Remove(Tween t) { active.Remove(t); }
 		internal static IEnumerable<Tween> Active => active;
@@ -168,7 +181,6 @@ namespace DG.Tweening {
 
 		static void Update(float dt) {
 			foreach (var t in active.ToArray()) {
-				if (t.killed || t.inSequence) continue;
 				if (!t.Alive) { active.Remove(t); continue; }
 				if (t.paused) continue;
 				t.elapsed += dt;
@@ -235,28 +247,21 @@ namespace DG.Tweening {
 
 	/// <summary>The DO... shortcuts on the engine's components.</summary>
 	public static class ShortcutExtensions {
-		static Vector3 Lerp(Vector3 a, Vector3 b, float e) {
-			return new Vector3(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e, a.z + (b.z - a.z) * e);
-		}
-		static Vector2 Lerp(Vector2 a, Vector2 b, float e) { return new Vector2(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e); }
-		static float Lerp(float a, float b, float e) { return a + (b - a) * e; }
-		static Color Lerp(Color a, Color b, float e) {
-			return new Color(Lerp(a.r, b.r, e), Lerp(a.g, b.g, e), Lerp(a.b, b.b, e), Lerp(a.a, b.a, e));
-		}
+		// Values are interpolated unclamped (LerpUnclamped): the Back eases overshoot.
 		static Color WithAlpha(Color c, float a) { return new Color(c.r, c.g, c.b, a); }
 
 		// Transform
 		public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) {
 			Vector3 from = default;
-			return Tweener.Start(t, duration, () => from = t.position, e => t.position = Lerp(from, endValue, e));
+			return Tweener.Start(t, duration, () => from = t.position, e => t.position = Vector3.LerpUnclamped(from, endValue, e));
 		}
 		public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) {
 			Vector3 from = default;
-			return Tweener.Start(t, duration, () => from = t.localPosition, e => t.localPosition = Lerp(from, endValue, e));
+			return Tweener.Start(t, duration, () => from = t.localPosition, e => t.localPosition = Vector3.LerpUnclamped(from, endValue, e));
 		}
 		public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) {
 			Vector3 from = default;
-			return Tweener.Start(t, duration, () => from = t.localScale, e => t.localScale = Lerp(from, endValue, e));
+			return Tweener.Start(t, duration, () => from = t.localScale, e => t.localScale = Vector3.LerpUnclamped(from, endValue, e));
 		}
 		public static Tweener DOScale(this Transform t, float endValue, float duration) {
 			return t.DOScale(new Vector3(endValue, endValue, endValue), duration);
@@ -269,7 +274,7 @@ namespace DG.Tweening {
 				if (mode == RotateMode.Fast) {
 					to = new Vector3(from.x + ShortDelta(from.x, endValue.x), from.y + ShortDelta(from.y, endValue.y), from.z + ShortDelta(from.z, endValue.z));
 				}
-			}, e => t.eulerAngles = Lerp(from, to, e));
+			}, e => t.eulerAngles = Vector3.LerpUnclamped(from, to, e));
 		}
 		static float ShortDelta(float from, float to) {
 			float d = (to - from) % 360f;
@@ -294,11 +299,11 @@ namespace DG.Tweening {
 				}
 				points[n] = Vector3.zero;
 			}, e => {
-				float pos = e * (points.Length - 1);
-				int i = Math.Min((int)pos, points.Length - 2);
+				// n + 1 legs: from rest to points[0], on from point to point, and from points[n - 1] back to rest (points[n]).
+				float pos = e * points.Length;
+				int i = Math.Min((int)pos, points.Length - 1);
 				Vector3 prev = i == 0 ? Vector3.zero : points[i - 1];
-				Vector3 off = Lerp(prev, points[i], Math.Min(1f, pos - i));
-				if (e >= 1) off = Vector3.zero;
+				Vector3 off = Vector3.LerpUnclamped(prev, points[i], pos - i);
 				t.localScale = new Vector3(from.x + off.x, from.y + off.y, from.z + off.z);
 			});
 			return tw.SetEase(Ease.Linear);
@@ -307,27 +312,27 @@ namespace DG.Tweening {
 		// RectTransform
 		public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration) {
 			Vector2 from = default;
-			return Tweener.Start(t, duration, () => from = t.anchoredPosition, e => t.anchoredPosition = Lerp(from, endValue, e));
+			return Tweener.Start(t, duration, () => from = t.anchoredPosition, e => t.anchoredPosition = Vector2.LerpUnclamped(from, endValue, e));
 		}
 		public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration) {
 			float from = 0;
 			return Tweener.Start(t, duration, () => from = t.anchoredPosition.x,
-				e => t.anchoredPosition = new Vector2(Lerp(from, endValue, e), t.anchoredPosition.y));
+				e => t.anchoredPosition = new Vector2(Mathf.LerpUnclamped(from, endValue, e), t.anchoredPosition.y));
 		}
 		public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration) {
 			float from = 0;
 			return Tweener.Start(t, duration, () => from = t.anchoredPosition.y,
-				e => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Lerp(from, endValue, e)));
+				e => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Mathf.LerpUnclamped(from, endValue, e)));
 		}
 
 		// SpriteRenderer
 		public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration) {
 			float from = 0;
-			return Tweener.Start(r, duration, () => from = r.color.a, e => r.color = WithAlpha(r.color, Lerp(from, endValue, e)));
+			return Tweener.Start(r, duration, () => from = r.color.a, e => r.color = WithAlpha(r.color, Mathf.LerpUnclamped(from, endValue, e)));
 		}
 		public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration) {
 			Color from = default;
-			return Tweener.Start(r, duration, () => from = r.color, e => r.color = Lerp(from, endValue, e));
+			return Tweener.Start(r, duration, () => from = r.color, e => r.color = Color.LerpUnclamped(from, endValue, e));
 		}
 		/// <summary>Pauses every tween of this renderer; returns how many.</summary>
 		public static int DOPause(this SpriteRenderer r) {
@@ -338,14 +343,10 @@ namespace DG.Tweening {
 			return n;
 		}
 
-		// UI
-		public static Tweener DOFade(this Image g, float endValue, float duration) {
+		// UI (Image, Text)
+		public static Tweener DOFade(this Graphic g, float endValue, float duration) {
 			float from = 0;
-			return Tweener.Start(g, duration, () => from = g.color.a, e => g.color = WithAlpha(g.color, Lerp(from, endValue, e)));
-		}
-		public static Tweener DOFade(this Text g, float endValue, float duration) {
-			float from = 0;
-			return Tweener.Start(g, duration, () => from = g.color.a, e => g.color = WithAlpha(g.color, Lerp(from, endValue, e)));
+			return Tweener.Start(g, duration, () => from = g.color.a, e => g.color = WithAlpha(g.color, Mathf.LerpUnclamped(from, endValue, e)));
 		}
 		/// <summary>Types the new text in, letter by letter, over the duration.</summary>
 		public static Tweener DOText(this Text g, string endValue, float duration) {

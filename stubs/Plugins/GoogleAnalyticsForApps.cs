@@ -2,10 +2,7 @@
 using UnityEngine;
 
 public class GoogleAnalyticsForApps {
-	readonly string profileId, appName, appVersion;
-
 	public GoogleAnalyticsForApps(string profileId, string appName, string appVersion, MonoBehaviour owner) {
-		this.profileId = profileId; this.appName = appName; this.appVersion = appVersion;
 		ServiceLog.Say("[Analytics] tracker " + profileId + " for " + appName + " " + appVersion);
 	}
 

@@ -2,13 +2,10 @@
 using System;
 
 namespace GoogleMobileAds.Api {
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+	public enum AdPosition { Bottom }
 
 	public class AdSize {
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public int Width { get; }
-		public int Height { get; }
-		public AdSize(int width, int height) { Width = width; Height = height; }
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public class AdRequest {
@@ -28,8 +25,6 @@ namespace GoogleMobileAds.Api {
 
 		public void LoadAd(AdRequest request) { ServiceLog.Say("[AdMob] banner " + adUnitId + " loaded and shown at the " + position.ToString().ToLowerInvariant()); }
 		public void Show() { ServiceLog.Say("[AdMob] banner " + adUnitId + " shown"); }
-		public void Hide() { ServiceLog.Say("[AdMob] banner " + adUnitId + " hidden"); }
-		public void Destroy() { ServiceLog.Say("[AdMob] banner " + adUnitId + " destroyed"); }
 	}
 
 	public class InterstitialAd {
@@ -45,8 +40,6 @@ namespace GoogleMobileAds.Api {
 			loaded = true;
 			ServiceLog.Say("[AdMob] interstitial " + adUnitId + " loaded");
 		}
-
-		public bool IsLoaded() { return loaded; }
 
 		/// <summary>Shows the ad, which the player closes at once: AdClosed is raised before Show returns.</summary>
 		public void Show() {

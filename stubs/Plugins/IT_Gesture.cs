@@ -5,11 +5,10 @@ using UnityEngine;
 /// <summary>What a finished swipe was: where it started on the screen and which way it went.</summary>
 public class SwipeInfo {
 	public Vector2 startPoint;   // screen pixels
-	public Vector2 endPoint;     // screen pixels
 	public float angle;          // degrees, 0 right, 90 up, 180 left, 270 down (0..360)
 
-	public SwipeInfo(Vector2 startPoint, Vector2 endPoint, float angle) {
-		this.startPoint = startPoint; this.endPoint = endPoint; this.angle = angle;
+	public SwipeInfo(Vector2 startPoint, float angle) {
+		this.startPoint = startPoint; this.angle = angle;
 	}
 }
 
@@ -43,7 +42,7 @@ public class IT_Gesture : MonoBehaviour {
 			if (Math.Sqrt(dx * dx + dy * dy) < minSwipeDistance) return;
 			float angle = (float)(Math.Atan2(dy, dx) * 180.0 / Math.PI);
 			if (angle < 0) angle += 360f;
-			onSwipeE?.Invoke(new SwipeInfo(start, end, angle));
+			onSwipeE?.Invoke(new SwipeInfo(start, angle));
 		}
 	}
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 
 namespace UnityEngine.Purchasing.Security {
 	// The game imports this namespace but uses none of its types; a namespace needs one public type to exist.
@@ -12,14 +11,14 @@ namespace UnityEngine.Purchasing.Security {
 }
 
 namespace UnityEngine.Purchasing {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum PurchaseFailureReason { UserCancelled, PaymentDeclined }
+	// The game's listener names it; the store stand-in always initializes, so no reason is ever given.
+	public enum InitializationFailureReason { }
 
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
 	}
@@ -27,7 +26,6 @@ namespace UnityEngine.Purchasing {
 	public interface IStoreController {
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 	}
 
 	public interface IStoreExtension { }
@@ -57,9 +55,8 @@ namespace UnityEngine.Purchasing {
 	public class ProductDefinition {
 		public string id { get; }
 		public string storeSpecificId { get; }
-		public ProductType type { get; }
-		internal ProductDefinition(string id, string storeSpecificId, ProductType type) {
-			this.id = id; this.storeSpecificId = storeSpecificId; this.type = type;
+		internal ProductDefinition(string id, string storeSpecificId) {
+			this.id = id; this.storeSpecificId = storeSpecificId;
 		}
 	}
 
@@ -87,7 +84,6 @@ namespace UnityEngine.Purchasing {
 		readonly Product[] items;
 		internal ProductCollection(Product[] items) { this.items = items; }
 		public Product[] all => items;
-		public Product WithID(string id) { return items.FirstOrDefault(p => p.definition.id == id); }
 	}
 
 	public class PurchaseEventArgs {
@@ -96,7 +92,7 @@ namespace UnityEngine.Purchasing {
 	}
 
 	public class ConfigurationBuilder {
-		internal readonly List<(string id, ProductType type, IDs ids)> products = new List<(string, ProductType, IDs)>();
+		internal readonly List<(string id, IDs ids)> products = new List<(string, IDs)>();
 		readonly StoreConfiguration config = new StoreConfiguration();
 
 		ConfigurationBuilder() { }
@@ -104,9 +100,8 @@ namespace UnityEngine.Purchasing {
 
 		public T Configure<T>() where T : IStoreConfiguration { return (T)(object)config; }
 
-		public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) {
-			products.Add((id, type, storeIDs));
+			products.Add((id, storeIDs));
 			return this;
 		}
 
@@ -118,7 +113,7 @@ namespace UnityEngine.Purchasing {
 	public static class UnityPurchasing {
 		/// <summary>Makes the products the builder names and reports OnInitialized at once.</summary>
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
-			var products = builder.products.Select(p => StoreStandIn.MakeProduct(p.id, p.type, p.ids)).ToArray();
+			var products = builder.products.Select(p => StoreStandIn.MakeProduct(p.id, p.ids)).ToArray();
 			ServiceLog.Say("[IAP] store ready with " + products.Length + " products: "
 				+ string.Join(", ", products.Select(p => p.definition.id + " \"" + p.metadata.localizedTitle + "\" " + p.metadata.localizedPriceString)));
 			listener.OnInitialized(new StoreStandIn.Controller(listener, products), new StoreStandIn.Extensions());
@@ -133,17 +128,23 @@ namespace UnityEngine.Purchasing {
 		static bool pay;
 		static int transactions;
 
+		static StoreStandIn() {
+			Host.FrameTick += Flush;
+			// A fresh "process": the store is unpaid again, its transactions count from 1, no answer is pending.
+			Host.Resetting += () => { pay = false; transactions = 0; pending.Clear(); };
+		}
+
 		/// <summary>For tests only: true makes the next purchases succeed (ProcessPurchase), false makes them unpaid again.</summary>
 		public static void PayForTest(bool pay) { StoreStandIn.pay = pay; }
 
-		internal static Product MakeProduct(string id, ProductType type, IDs ids) {
+		internal static Product MakeProduct(string id, IDs ids) {
 			string storeId = ids?.For(GooglePlay.Name) ?? id;
 			// The metadata is read off the id: "Stone01" is titled "Stone 01" and costs 1 (its number), in USD.
 			string title = Regex.Replace(id.Replace('_', ' ').Replace('.', ' '), "(?<=[A-Za-z])(?=[0-9])|(?<=[a-z])(?=[A-Z])", " ").Trim();
 			var number = Regex.Match(id, "[0-9]+");
 			decimal price = number.Success ? decimal.Parse(number.Value) : 0m;
 			string priceString = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-			var product = new Product(new ProductDefinition(id, storeId, type), new ProductMetadata(priceString, title, title, "USD", price));
+			var product = new Product(new ProductDefinition(id, storeId), new ProductMetadata(priceString, title, title, "USD", price));
 			product.availableToPurchase = true;
 			return product;
 		}
@@ -153,10 +154,7 @@ namespace UnityEngine.Purchasing {
 			public ProductCollection products { get; }
 			internal Controller(IStoreListener listener, Product[] items) { this.listener = listener; products = new ProductCollection(items); }
 
-			public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-
 			public void InitiatePurchase(Product product) {
-				if (product == null) { ServiceLog.Say("[IAP] purchase of an unknown product: nothing to buy"); return; }
 				string name = product.definition.id + " (" + product.definition.storeSpecificId + ")";
 				if (pay) {
 					product.transactionID = "test-" + (++transactions);
@@ -179,11 +177,7 @@ namespace UnityEngine.Purchasing {
 
 		// The store's answer comes on the next frame, as a store sheet would close.
 		static readonly List<Action> pending = new List<Action>();
-		static void NextFrame(Action a) {
-			Host.FrameTick -= Flush; Host.FrameTick += Flush;
-			Host.Resetting -= Drop; Host.Resetting += Drop;
-			pending.Add(a);
-		}
+		static void NextFrame(Action a) { pending.Add(a); }
 		static void Flush(float dt) {
 			if (pending.Count == 0) return;
 			var now = pending.ToArray();
@@ -192,6 +186,5 @@ namespace UnityEngine.Purchasing {
 				try { a(); } catch (Exception e) { Debug.LogException(e); }
 			}
 		}
-		static void Drop() { pending.Clear(); }
 	}
 }

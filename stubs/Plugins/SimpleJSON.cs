@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace SimpleJSON {
-	/// <summary>A node of parsed JSON: an object, an array or a value. A missing key or index gives an empty node.</summary>
+	/// <summary>A node of parsed JSON: an object, an array or a value. A missing key gives an empty node.</summary>
 	public class JSONNode {
 		readonly JsonNode node;
 
@@ -20,13 +20,6 @@ namespace SimpleJSON {
 			get { return new JSONNode(node is JsonObject o && o.TryGetPropertyValue(key, out var v) ? v : null); }
 		}
 
-		public JSONNode this[int index] {
-			get { return new JSONNode(node is JsonArray a && index >= 0 && index < a.Count ? a[index] : null); }
-		}
-
-		/// <summary>Members of an object or items of an array; 0 for a value.</summary>
-		public int Count => node is JsonObject o ? o.Count : node is JsonArray a ? a.Count : 0;
-
 		/// <summary>The value as text ("" for a missing node, JSON text for an object or array).</summary>
 		public string Value {
 			get {
@@ -38,12 +31,6 @@ namespace SimpleJSON {
 				return node.ToJsonString();
 			}
 		}
-
-		public int AsInt => int.TryParse(Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out int i) ? i
-			: (int)AsDouble;
-		public bool AsBool => bool.TryParse(Value, out bool b) ? b : AsDouble != 0;
-
-		double AsDouble => double.TryParse(Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : 0;
 
 		public override string ToString() { return node == null ? "null" : node.ToJsonString(); }
 	}

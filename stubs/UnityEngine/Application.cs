@@ -5,20 +5,9 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-		Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-	}
+	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-		ChineseTraditional, Unknown,
-	}
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41 }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -34,7 +23,6 @@ namespace UnityEngine
 
 		public static SystemLanguage systemLanguage => Host.Language;
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static bool isShowingSplashScreen => false;
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -71,7 +59,6 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime => Engine.FrameTime * timeScale;
 		public static float time => (float)Engine.time;
-		public static int frameCount => Engine.frame;
 	}
 
 	public static class QualitySettings
@@ -86,21 +73,11 @@ namespace UnityEngine
 			message is null ? "Null" : message is Object o && o.m_Destroyed ? "null" : message.ToString();
 
 		public static void Log(object message) { Engine.Print(_text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Engine.Print("Warning: " + _text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Engine.Print("Error: " + _text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
 		/// <summary>Shown and counted as the engine does with an exception from a script.</summary>
 		public static void LogException(Exception exception) { Engine.Report(exception); }
-
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + _text(message)); }
-		public static bool isDebugBuild => false;
 	}
 
 	/// <summary>Immediate-mode GUI: nothing is drawn and no button is ever pressed.</summary>

@@ -9,11 +9,6 @@ namespace UnityEngine
 	{
 		/// <summary>A blank clip (missing sound) of no length.</summary>
 		public AudioClip(string name) { m_Name = name; }
-
-		public float length => 0f;
-		public int channels => 1;
-		public int frequency => 44100;
-		public int samples => 0;
 	}
 
 	/// <summary>
@@ -24,24 +19,14 @@ namespace UnityEngine
 	{
 		[SerializeField] AudioClip m_Clip;
 		[SerializeField] float m_Volume = 1f;
-		[SerializeField] float m_Pitch = 1f;
 		[SerializeField] bool m_Loop;
-		[SerializeField] bool m_Mute;
 		[SerializeField] bool m_PlayOnAwake = true;
-		[NonSerialized] bool m_Playing, m_Paused;
-		[NonSerialized] double m_PlayStart;
+		[NonSerialized] bool m_Playing;
 
 		public AudioClip clip { get => m_Clip; set => m_Clip = value; }
 		public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-		public float pitch { get => m_Pitch; set => m_Pitch = value; }
 		public bool loop { get => m_Loop; set => m_Loop = value; }
-		public bool mute { get => m_Mute; set => m_Mute = value; }
 		public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-
-		/// <summary>A loop plays until stopped; a blank clip otherwise ends at once.</summary>
-		public bool isPlaying => m_Playing && !m_Paused && (m_Loop || (m_Clip && Engine.time < m_PlayStart + m_Clip.length));
-
-		public float time => m_Playing ? (float)(Engine.time - m_PlayStart) : 0f;
 
 		internal override void EngineEnable()
 		{
@@ -50,10 +35,8 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			m_Paused = false;
 			if (!m_Clip) return;
 			m_Playing = true;
-			m_PlayStart = Engine.time;
 			Engine.Print((m_Loop ? "[bgm] play " : "[sound] play ") + m_Clip.name + _details(m_Volume, m_Loop));
 		}
 
@@ -61,19 +44,6 @@ namespace UnityEngine
 		{
 			if (m_Playing && m_Loop && m_Clip) Engine.Print("[bgm] stop " + m_Clip.name);
 			m_Playing = false;
-			m_Paused = false;
-		}
-
-		public void Pause()
-		{
-			if (m_Playing && !m_Paused && m_Loop && m_Clip) Engine.Print("[bgm] pause " + m_Clip.name);
-			m_Paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (m_Playing && m_Paused && m_Loop && m_Clip) Engine.Print("[bgm] resume " + m_Clip.name);
-			m_Paused = false;
 		}
 
 		/// <summary>Plays over whatever this source is playing, at volumeScale times the source's volume.</summary>
@@ -88,15 +58,10 @@ namespace UnityEngine
 			var parts = new List<string>();
 			if (loop) parts.Add("loop");
 			if (loop || volume < 1f) parts.Add("vol " + volume.ToString("0.##", CultureInfo.InvariantCulture));
-			if (m_Mute) parts.Add("muted");
 			return parts.Count == 0 ? string.Empty : " (" + string.Join(", ", parts) + ")";
 		}
 	}
 
 	[DisallowMultipleComponent]
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
+	public sealed class AudioListener : Behaviour { }
 }

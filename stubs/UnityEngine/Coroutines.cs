@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Root;
-		internal readonly string m_Method;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
 		internal Coroutine m_WaitingOn;
@@ -20,11 +19,10 @@ namespace UnityEngine
 		internal double m_ResumeTime;
 		internal bool m_Done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string method)
+		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			m_Owner = owner;
 			m_Root = root;
-			m_Method = method;
 			m_Stack.Push(root);
 		}
 	}

@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			m_Name = name ?? string.Empty;
@@ -39,7 +37,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 
 		public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
-		public bool CompareTag(string tag) => m_Tag == tag;
 
 		public bool activeSelf => m_ActiveSelf;
 
@@ -80,9 +77,7 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return m_Transform;
 			if (type == typeof(RectTransform)) return m_Transform as RectTransform ?? _toRectTransform();
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (var required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }) {
-					if (required != null && GetComponent(required) is null) AddComponent(required);
-				}
+				if (GetComponent(rc.m_Type0) is null) AddComponent(rc.m_Type0);
 			}
 			if (type.IsDefined(typeof(DisallowMultipleComponent), true)) {
 				var existing = GetComponent(type);
@@ -123,17 +118,9 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
 
-		public Component GetComponent(string type) =>
-			m_Components.FirstOrDefault(c => !c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
-
-		public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
-		public Component[] GetComponents(Type type) => m_Components.Where(c => type.IsInstanceOfType(c) && !c.m_Destroyed).ToArray();
-
 		/// <summary>Depth first from this object; only active objects unless includeInactive.</summary>
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _inChildren(typeof(T), includeInactive).OfType<T>().ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _inChildren(type, includeInactive).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _inChildren(typeof(T), includeInactive).OfType<T>().FirstOrDefault();
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => _inChildren(type, includeInactive).FirstOrDefault();
 
 		IEnumerable<Component> _inChildren(Type type, bool includeInactive)
 		{
@@ -163,8 +150,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(true).FirstOrDefault(go => go.m_Tag == tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(true).Where(go => go.m_Tag == tag).ToArray();
 	}
 
@@ -174,21 +159,13 @@ namespace UnityEngine
 
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject?.m_Transform;
-		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-		public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
 
 		internal override string _getName() => m_GameObject?.m_Name ?? m_Name;
 		internal override void _setName(string value) { if (m_GameObject is null) base._setName(value); else m_GameObject.name = value; }
 
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-		public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
 	}
 
 	/// <summary>A component that can be enabled: it gets Awake, OnEnable, Start, Update... (MonoBehaviour) while enabled on a live object.</summary>
@@ -207,8 +184,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled => m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy;
-
 		/// <summary>Engine components' own reactions (an Animator starting its clock, an AudioSource playing on awake).</summary>
 		internal virtual void EngineAwake() { }
 		internal virtual void EngineEnable() { }
@@ -217,28 +192,9 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		/// <summary>Runs to the first yield now; null, numbers and other values wait a frame, WaitForSeconds waits game time, a Coroutine, an IEnumerator or a WWW runs or waits to its end.</summary>
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			var method = Engine.FindMethod(GetType(), methodName, value == null ? Type.EmptyTypes : new[] { value.GetType() })
-				?? Engine.FindMethod(GetType(), methodName, null);
-			if (method == null) {
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			var routine = (IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine && c.m_Owner == this); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.m_Root == routine && c.m_Owner == this); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.m_Method == methodName && c.m_Owner == this); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(c => c.m_Owner == this); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

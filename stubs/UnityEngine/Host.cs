@@ -32,10 +32,10 @@ namespace UnityEngine
 
 		public static bool HasQuit { get; private set; }
 
-		public static event Action Resetting;
+		internal static event Action Resetting;
 
 		/// <summary>Raised every frame after Update and the coroutines, before LateUpdate, with the frame's deltaTime.</summary>
-		public static event Action<float> FrameTick;
+		internal static event Action<float> FrameTick;
 
 		public static void Seed(int seed) { Random.InitState(seed); }
 
@@ -182,9 +182,10 @@ namespace UnityEngine
 		internal static IEnumerable<GameObject> SceneObjects(bool activeOnly) =>
 			roots.ToArray().Where(r => !r.m_TemplateRoot).SelectMany(r => Subtree(r, activeOnly));
 
-		internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive, bool includeTemplates)
+		/// <summary>Objects and components of the type: the active scene's, or with all, every one, inactive ones and prefab templates too.</summary>
+		internal static IEnumerable<Object> FindObjects(Type type, bool all)
 		{
-			var objects = includeTemplates ? roots.ToArray().SelectMany(r => Subtree(r, !includeInactive)) : SceneObjects(!includeInactive);
+			var objects = all ? roots.ToArray().SelectMany(r => Subtree(r, false)) : SceneObjects(true);
 			foreach (var go in objects) {
 				if (type.IsInstanceOfType(go)) yield return go;
 				foreach (var c in go.m_Components.ToArray()) {
@@ -231,13 +232,11 @@ namespace UnityEngine
 			return m;
 		}
 
-		/// <summary>The most derived declaration, public or not (a derived private Awake hides the base one). Null args: any parameters.</summary>
+		/// <summary>The most derived declaration, public or not (a derived private Awake hides the base one).</summary>
 		internal static MethodInfo FindMethod(Type type, string name, Type[] args)
 		{
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType) {
-				var m = args == null
-					? t.GetMethods(Flags).FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition)
-					: t.GetMethod(name, Flags, null, args, null);
+				var m = t.GetMethod(name, Flags, null, args, null);
 				if (m != null) return m;
 			}
 			return null;
@@ -423,14 +422,14 @@ namespace UnityEngine
 			var source = original as GameObject ?? (original as Component)?.m_GameObject;
 			if (source is null) {
 				var asset = (Object)Serializer._new(original.GetType());
-				Serializer.CopyFields(original, asset, typeof(Object), null);
+				Serializer.CopyFields(original, asset, null);
 				asset.m_Name = original.m_Name + "(Clone)";
 				return asset;
 			}
 			var map = new Dictionary<Object, Object>();
 			var pairs = new List<(Component, Component)>();
 			var root = _cloneTree(source, null, map, pairs);
-			foreach (var (from, to) in pairs) Serializer.CopyFields(from, to, typeof(Component), map);
+			foreach (var (from, to) in pairs) Serializer.CopyFields(from, to, map);
 			root.m_Name = source.m_Name + "(Clone)";
 			var t = root.m_Transform;
 			t.m_LocalPosition = place?.position ?? source.m_Transform.position;
@@ -471,7 +470,7 @@ namespace UnityEngine
 
 		// ---------- coroutines
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) {
 				Debug.LogError("Coroutine couldn't be started: the routine is null.");
@@ -481,7 +480,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine(owner, routine, method);
+			var co = new Coroutine(owner, routine);
 			coroutines.Add(co);
 			_advance(co);
 			return co;
@@ -587,7 +586,7 @@ namespace UnityEngine
 					if (!b.m_EnableCalled || b.m_Started || b.m_Destroyed || _pendingDestroy(b.m_GameObject)) continue;
 					b.m_Started = true;
 					any = true;
-					if (_call(b, _methods(b).Start) is IEnumerator routine) StartCoroutine((MonoBehaviour)b, routine, "Start");
+					if (_call(b, _methods(b).Start) is IEnumerator routine) StartCoroutine((MonoBehaviour)b, routine);
 				}
 				if (!any) break;
 			}

@@ -3,14 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
-	}
+	public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
 	/// <summary>
 	/// The host's pointer and key events reach the game at the next frame: each frame takes the queued moves
@@ -56,14 +49,9 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => _position;
 
-		public static bool GetMouseButton(int button) => _held.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => _down.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => _up.Contains(KeyCode.Mouse0 + button);
 
 		public static bool GetKey(KeyCode key) => _held.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
-		public static bool anyKey => _held.Count > 0;
-		public static bool anyKeyDown => _down.Count > 0;
 	}
 }

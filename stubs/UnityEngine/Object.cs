@@ -23,8 +23,6 @@ namespace UnityEngine
 		internal virtual string _getName() => m_Name;
 		internal virtual void _setName(string value) { m_Name = value ?? string.Empty; }
 
-		public int GetInstanceID() => m_InstanceID;
-
 		public override string ToString() => m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
 		public override bool Equals(object other) => other is Object o ? this == o : (other is null && m_Destroyed);
 		public override int GetHashCode() => m_InstanceID;
@@ -45,7 +43,6 @@ namespace UnityEngine
 
 		/// <summary>Takes effect at the end of the frame (or t seconds later): OnDisable, then OnDestroy, children too.</summary>
 		public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { Engine.DestroyNow(obj); }
 
 		/// <summary>A root object (or a component on one) survives the next Host.LoadScene.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -68,11 +65,11 @@ namespace UnityEngine
 
 		// ---------- finding (active scene objects only)
 
-		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false, false).FirstOrDefault();
+		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
 		/// <summary>The array's element type is the asked type.</summary>
-		public static Object[] FindObjectsOfType(Type type) => Engine.ToArray(Engine.FindObjects(type, false, false), type);
+		public static Object[] FindObjectsOfType(Type type) => Engine.ToArray(Engine.FindObjects(type, false), type);
 		public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
 	}
 
@@ -80,47 +77,22 @@ namespace UnityEngine
 	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
-	public abstract class PropertyAttribute : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : PropertyAttribute
+	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+		public RangeAttribute(float min, float max) { }
 	}
 
 	/// <summary>AddComponent adds the required components first when they are missing.</summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 
 	/// <summary>AddComponent of a second one gives back the one already there.</summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DisallowMultipleComponent : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute { }
 
 	public class ScriptableObject : Object
 	{
@@ -142,19 +114,19 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 
-		internal static void CopyFields(object src, object dst, Type stopAt, Dictionary<Object, Object> map)
+		internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
 		{
-			foreach (var f in _serializedFields(src.GetType(), stopAt)) {
+			foreach (var f in _serializedFields(src.GetType())) {
 				f.SetValue(dst, _copy(f.GetValue(src), map));
 			}
 		}
 
-		static FieldInfo[] _serializedFields(Type type, Type stopAt)
+		static FieldInfo[] _serializedFields(Type type)
 		{
 			lock (_fields) {
 				if (_fields.TryGetValue(type, out var found)) return found;
 				var list = new List<FieldInfo>();
-				for (var t = type; t != null && t != stopAt && t != typeof(object) && t != typeof(Object); t = t.BaseType) {
+				for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) {
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral) continue;
 						if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
@@ -207,7 +179,7 @@ namespace UnityEngine
 			var type = value.GetType();
 			if (type.IsValueType) return value;
 			object instance = _new(type);
-			CopyFields(value, instance, typeof(object), map);
+			CopyFields(value, instance, map);
 			return instance;
 		}
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: 2D physics as data plus point queries (Collider2D, BoxCollider2D, Rigidbody2D, Physics2D); there is no simulation.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -12,7 +11,6 @@ namespace UnityEngine
 
 		public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
 		public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-		public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
 		public virtual bool OverlapPoint(Vector2 point) => false;
 	}
@@ -45,16 +43,8 @@ namespace UnityEngine
 	public sealed class Rigidbody2D : Component
 	{
 		[SerializeField] float m_GravityScale = 1f;
-		[SerializeField] float m_Mass = 1f;
-		[SerializeField] bool m_IsKinematic;
-		[NonSerialized] Vector2 m_Velocity;
-		[NonSerialized] float m_AngularVelocity;
 
 		public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
-		public float mass { get => m_Mass; set => m_Mass = value; }
-		public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-		public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-		public float angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
 	}
 
 	public static class Physics2D

@@ -14,26 +14,15 @@ namespace UnityEngine
 
 		internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
 
-		public byte[] bytes => m_Bytes;
-
 		/// <summary>UTF-8, without a byte order mark.</summary>
 		public string text => new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF');
 
 		public override string ToString() => text;
 	}
 
-	public class Texture : Object
-	{
-		[SerializeField] internal int m_Width = 8, m_Height = 8;
+	public class Texture : Object { }
 
-		public virtual int width { get => m_Width; set => m_Width = value; }
-		public virtual int height { get => m_Height; set => m_Height = value; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	/// <summary>Blank art: 50 x 50 pixels at 100 pixels a unit, 0.5 x 0.5 world units.</summary>
 	public sealed class Sprite : Object
@@ -42,13 +31,11 @@ namespace UnityEngine
 
 		public float pixelsPerUnit => 100f;
 		public Rect rect => new Rect(0f, 0f, 50f, 50f);
-		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
-		public Texture2D texture => new Texture2D(50, 50) { m_Name = m_Name };
+		public Bounds bounds => new Bounds { size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f) };
 	}
 
 	public sealed class Font : Object
 	{
-		public Font() { }
 		public Font(string name) { m_Name = name; }
 	}
 
@@ -106,15 +93,13 @@ namespace UnityEngine
 			if (type == typeof(Sprite)) asset = new Sprite(name);
 			else if (type == typeof(AudioClip)) asset = new AudioClip(name);
 			else if (type == typeof(Font)) asset = new Font(name);
-			else asset = new Texture2D(8, 8) { m_Name = name };
+			else asset = new Texture2D { m_Name = name };
 			return _assets[(type, path)] = asset;
 		}
 
 		/// <summary>Every object of the type, inactive ones and prefab templates included; the array's element type is the asked type.</summary>
 		public static Object[] FindObjectsOfTypeAll(Type type) =>
-			Engine.ToArray(Engine.FindObjects(type, true, true).Concat(_assets.Values.Where(type.IsInstanceOfType)), type);
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => (T[])FindObjectsOfTypeAll(typeof(T));
+			Engine.ToArray(Engine.FindObjects(type, true).Concat(_assets.Values.Where(type.IsInstanceOfType)), type);
 	}
 
 	/// <summary>Kept in a file under Application.persistentDataPath: read on first use, written on Save (and on pause and quit).</summary>
@@ -143,7 +128,6 @@ namespace UnityEngine
 				foreach (var pair in saved) {
 					var v = pair.Value;
 					if (v.ValueKind == JsonValueKind.String) data[pair.Key] = v.GetString();
-					else if (v.ValueKind == JsonValueKind.Object && v.TryGetProperty("float", out var f)) data[pair.Key] = f.GetSingle();
 					else if (v.ValueKind == JsonValueKind.Number) data[pair.Key] = v.GetInt32();
 				}
 			} catch (Exception e) when (e is JsonException || e is IOException || e is FormatException || e is InvalidOperationException) {
@@ -155,21 +139,13 @@ namespace UnityEngine
 		public static void Save()
 		{
 			if (_data == null) return;
-			var saved = new SortedDictionary<string, object>(StringComparer.Ordinal);
-			foreach (var pair in _data) {
-				saved[pair.Key] = pair.Value is float f ? new Dictionary<string, float> { ["float"] = f } : pair.Value;
-			}
+			var saved = new SortedDictionary<string, object>(_data, StringComparer.Ordinal);
 			File.WriteAllText(_path, JsonSerializer.Serialize(saved, new JsonSerializerOptions { WriteIndented = true }));
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) => _prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => _prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => _prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) { _prefs[key] = value; }
-		public static void SetFloat(string key, float value) { _prefs[key] = value; }
 		public static void SetString(string key, string value) { _prefs[key] = value ?? string.Empty; }
-		public static bool HasKey(string key) => _prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { _prefs.Remove(key); }
-		public static void DeleteAll() { _prefs.Clear(); }
 	}
 }

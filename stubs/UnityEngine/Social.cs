@@ -5,24 +5,16 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
-	{
-		string userName { get; }
-		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
+	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		bool underage { get; }
 	}
 
 	public interface ISocialPlatform
 	{
 		ILocalUser localUser { get; }
 		void ReportScore(long score, string board, Action<bool> callback);
-		void ShowLeaderboardUI();
 	}
 
 	/// <summary>The device's local platform: one local player; scores kept in Reported, in order.</summary>
@@ -31,8 +23,6 @@ namespace UnityEngine.SocialPlatforms
 		sealed class Player : ILocalUser
 		{
 			public string userName => "Player";
-			public string id => "0";
-			public bool underage => false;
 			public bool authenticated { get; private set; }
 
 			public void Authenticate(Action<bool> callback)
@@ -60,8 +50,6 @@ namespace UnityEngine.SocialPlatforms
 			Engine.Print("[social] score " + score + " for " + board);
 			callback?.Invoke(true);
 		}
-
-		public void ShowLeaderboardUI() { Engine.Print("[social] leaderboards shown"); }
 	}
 }
 
@@ -73,6 +61,5 @@ namespace UnityEngine
 		public static ILocalUser localUser => Active.localUser;
 
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
-		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
 	}
 }

@@ -16,9 +16,7 @@ namespace UnityEngine
 		internal Transform() { }
 
 		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
 		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-		public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
 		public Vector3 position {
 			get => m_Parent is null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
@@ -62,8 +60,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -117,16 +113,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) => Find(name);
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (var t = this; !(t is null); t = t.m_Parent) {
-				if (ReferenceEquals(t, parent)) return true;
-			}
-			return false;
-		}
-
-		public int GetSiblingIndex() => m_Parent is null ? Engine.roots.IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent is null) {
@@ -139,9 +125,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
 		/// <summary>Walks the children by index, so children leaving during the walk are passed over.</summary>
 		public IEnumerator GetEnumerator()
 		{
@@ -152,24 +135,12 @@ namespace UnityEngine
 	/// <summary>A UI object's Transform. anchoredPosition is the local x and y.</summary>
 	public sealed class RectTransform : Transform
 	{
-		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
-		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-
 		internal RectTransform() { }
 
 		public Vector2 anchoredPosition {
 			get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
 			set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
 		}
-
-		public Vector3 anchoredPosition3D { get => m_LocalPosition; set => m_LocalPosition = value; }
-		public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-		public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-		public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-		public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-		public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
 	}
 
 	public class UnityException : Exception
