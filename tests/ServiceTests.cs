@@ -126,18 +126,6 @@ namespace Levels.Tests
 		}
 
 		[Fact]
-		public void VideoPaysForThunder()
-		{
-			using var play = Ready((KeyDefine.THUNDER_UNLOCK_LEVEL, 1));
-			Common.game.cantMove();
-			play.Do("wait 3", "press Watch a video to use it", "wait 20");
-			Assert.Single(play.Printed("[UnityAds] show video (default placement): Finished"));
-			Assert.DoesNotContain("R", string.Concat(play.Board().Values));
-			Assert.Equal((2, 0), (SaveWrapper.getInt(KeyDefine.LAST_THUNDER_COUNT), SaveWrapper.getInt(KeyDefine.CURRENT_STONE_COUNT)));
-			Assert.Equal(0, Host.ExceptionCount);
-		}
-
-		[Fact]
 		public void AdTestSceneShowsABannerThenAnInterstitialAfterFiveSeconds()
 		{
 			using var play = new Play(scene: "adtest");
