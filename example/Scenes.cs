@@ -104,9 +104,7 @@ namespace Levels.Example
 			var scores = UI("Scores", ui).transform;
 			Label("CurrentScore", scores).gameObject.AddComponent<ShowCountCycle>();
 			Label("TotalScore", scores).gameObject.AddComponent<ShowCountCycle>();
-			// The stone counter is the shop's button.
-			var stone = Button("Stone", scores, null, () => _ui().onButtonClick("purchase"));
-			stone.transform.Find("Text").gameObject.AddComponent<ShowCountCycle>();
+			Label("Text", UI("Stone", scores).transform).gameObject.AddComponent<ShowCountCycle>();
 			records.Find("HighScore/Text").gameObject.AddComponent<ShowCountCycle>();
 			var buttons = UI("Buttons", ui).transform;
 			Picture("Icon", Button("MenuButton", buttons, null, () => _ui().onButtonClick("menu_open")).transform, "Sprite/ui/menu");
@@ -130,7 +128,7 @@ namespace Levels.Example
 				UI("Toggle", sw, typeof(Image), typeof(Toggle));
 			}
 			var menuList = UI("List", UI("ScrollView", menuView).transform).transform;
-			foreach (var (tab, key) in new[] { ("record", "MENU_RECORD"), ("collection", "MENU_COLLECTION"), ("mission", "MENU_MISSION"), ("other", "MENU_LINKS") }) {
+			foreach (var (tab, key) in new[] { ("record", "MENU_RECORD"), ("collection", "MENU_COLLECTION"), ("mission", "MENU_MISSION"), ("other", "MENU_LINKS"), ("purchase", "MENU_SHOP") }) {
 				Button(tab, menuList, key, () => {
 					GameObject.Find("CommonClasses").GetComponent<Sick.BasicRowManager>().createRowsFromMaster(tab);
 					_ui().onButtonClick("item_open");

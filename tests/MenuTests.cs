@@ -184,7 +184,9 @@ namespace Levels.Tests
 		public void ShopListsTheProductsAndAnUnpaidPurchaseIsCancelled()
 		{
 			using var play = Ready();
-			play.Do("tap purchase", "press OK");
+			play.Do("tap menu_open", "press Stone shop");
+			Assert.Contains("TitleText: What are stones?", play.Screen());
+			play.Do("press OK");
 			Assert.Equal(new[] { "Stone 01", "Stone 02", "Stone 03", "Stone 04" }, Rows().Select(r => r.name));
 			Assert.Contains("/Option01: 1USD", play.Screen());
 			play.Do("press Stone 01", "press Stone 01");
@@ -192,6 +194,9 @@ namespace Levels.Tests
 			Assert.Contains("Panel/Text: The purchase was cancelled.", play.Screen());
 			Assert.Equal(0, SaveWrapper.getInt(KeyDefine.CURRENT_STONE_COUNT));
 			Assert.True(GameService.is_avalable);
+			play.Do("tap item_close", "tap menu_close", "wait 4");
+			Assert.DoesNotContain("No moves left!", play.Screen());
+			Assert.Equal(GameService.STATE.PLAYING, GameService.state);
 		}
 
 		[Fact]
@@ -200,7 +205,7 @@ namespace Levels.Tests
 			using var play = Ready((KeyDefine.THUNDER_UNLOCK_LEVEL, 1), (KeyDefine.CURRENT_STONE_COUNT, 10));
 			StoreStandIn.PayForTest(true);
 			try {
-				play.Do("tap purchase", "press Stone 02", "wait 2");
+				play.Do("tap menu_open", "press Stone shop", "press Stone 02", "wait 2");
 			} finally {
 				StoreStandIn.PayForTest(false);
 			}
@@ -215,7 +220,7 @@ namespace Levels.Tests
 		public void FailedPurchaseShowsTheFailTicker()
 		{
 			using var play = Ready((KeyDefine.THUNDER_UNLOCK_LEVEL, 1));
-			play.Do("tap purchase");
+			play.Do("tap menu_open", "press Stone shop");
 			Common.purchase.OnPurchaseFailed(Common.purchase.getList()[0], PurchaseFailureReason.PaymentDeclined);
 			play.Do("wait 1");
 			Assert.Contains("Panel/Text: The purchase failed.", play.Screen());
@@ -227,7 +232,7 @@ namespace Levels.Tests
 		public void BuyingStopsWhenAPurchaseCouldPassTheStoneMaximum(int stones, bool buys)
 		{
 			using var play = Ready((KeyDefine.THUNDER_UNLOCK_LEVEL, 1), (KeyDefine.CURRENT_STONE_COUNT, stones));
-			play.Do("tap purchase", "press Stone 01");
+			play.Do("tap menu_open", "press Stone shop", "press Stone 01");
 			Assert.Equal(buys, play.Printed("[IAP] purchase Stone01").Any());
 			Assert.Equal(!buys, play.Screen().Contains("Panel/Text: You already have plenty of stones."));
 		}
