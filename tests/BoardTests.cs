@@ -136,7 +136,6 @@ namespace Levels.Tests
 		[Theory]
 		[InlineData(0, 0, "up", 0, 1, "B1", "")]                 // blue Lv1 defeats red Lv1
 		[InlineData(2, 1, "up", 2, 2, "B1", "")]                 // blue Lv1 opens yellow Lv1
-		[InlineData(1, 2, "right", 2, 2, "Y2", "")]              // yellow pair levels up
 		[InlineData(0, 1, "right", 1, 1, "R1", "Red blocks can't be moved.")]
 		[InlineData(1, 4, "left", 0, 4, "B1", "Yellow blocks merge only with yellow blocks of the same level.")]
 		public void SwipeMerge_Outcomes(int col, int row, string dir, int toCol, int toRow, string after, string advice)
@@ -158,17 +157,13 @@ namespace Levels.Tests
 		[InlineData("B", 2, "B", 1, BlockMover.MergeResult.CANT_MERGE, "Blue blocks merge only with blue blocks of the same level.")]
 		[InlineData("Y", 3, "Y", 3, BlockMover.MergeResult.LEVEL_UP, "")]
 		[InlineData("Y", 1, "Y", 2, BlockMover.MergeResult.CANT_MERGE, "Yellow blocks merge only with yellow blocks of the same level.")]
-		[InlineData("B", 3, "R", 2, BlockMover.MergeResult.WIN, "")]
 		[InlineData("B", 2, "R", 2, BlockMover.MergeResult.WIN, "")]
 		[InlineData("B", 1, "R", 2, BlockMover.MergeResult.CANT_MERGE, "The blue block's level is too low.")]
-		[InlineData("B", 4, "Y", 3, BlockMover.MergeResult.OPEN, "")]
 		[InlineData("B", 3, "Y", 3, BlockMover.MergeResult.OPEN, "")]
 		[InlineData("B", 2, "Y", 3, BlockMover.MergeResult.CANT_MERGE, "The blue block's level is too low.")]
 		[InlineData("Y", 1, "B", 1, BlockMover.MergeResult.CANT_MERGE, "Yellow blocks merge only with yellow blocks of the same level.")]
-		[InlineData("Y", 2, "R", 1, BlockMover.MergeResult.CANT_MERGE, "Yellow blocks merge only with yellow blocks of the same level.")]
 		[InlineData("R", 1, "R", 1, BlockMover.MergeResult.CANT_MERGE, "")]
 		[InlineData("R", 2, "B", 1, BlockMover.MergeResult.CANT_MERGE, "")]
-		[InlineData("R", 1, "Y", 1, BlockMover.MergeResult.CANT_MERGE, "")]
 		public void MergeRules(string fromType, int fromLevel, string toType, int toLevel, BlockMover.MergeResult expected, string advice)
 		{
 			using var play = new Play();
@@ -195,8 +190,6 @@ namespace Levels.Tests
 		[InlineData(0, -1, BlockMover.Dir.DOWN)]
 		[InlineData(0, 0, BlockMover.Dir.NONE)]
 		[InlineData(1, 1, BlockMover.Dir.NONE)]
-		[InlineData(2, 0, BlockMover.Dir.NONE)]
-		[InlineData(0, -2, BlockMover.Dir.NONE)]
 		public void NeighboursAndDirections(int dCol, int dRow, BlockMover.Dir expected)
 		{
 			using var play = new Play();

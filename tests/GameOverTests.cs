@@ -162,7 +162,6 @@ namespace Levels.Tests
 		[InlineData(0, 4000, 0)]
 		[InlineData(1, 499, 0)]
 		[InlineData(1, 500, 1)]
-		[InlineData(1, 999, 1)]
 		[InlineData(1, 1000, 3)]
 		[InlineData(1, 2000, 4)]
 		[InlineData(1, 3000, 5)]

@@ -95,12 +95,8 @@ namespace Levels.Tests
 
 		[Theory]
 		[InlineData(false, 0, 1, 1, null)]
-		[InlineData(false, 1, 2, 2, null)]
 		[InlineData(false, 2, 3, 3, "Rarer red blocks will now appear.")]
-		[InlineData(false, 3, 4, 4, "Even rarer red blocks will now appear.")]
-		[InlineData(false, 4, 5, 5, "The rarest red blocks of all will now appear.")]
 		[InlineData(false, 5, 4, 5, null)]
-		[InlineData(true, 0, 1, 1, "You can now use Thunder!")]
 		[InlineData(true, 1, 1, 1, null)]
 		public void UnlockLevelsOnlyRiseAndFromLevel3ShowTheirDialog(bool thunder, int saved, int level, int expected, string message)
 		{

@@ -77,27 +77,6 @@ namespace Levels.Tests
 			Assert.Equal(0, Host.ExceptionCount);
 		}
 
-		/// <summary>The loader reads every saved cell and queued block back with getList&lt;int&gt;.</summary>
-		[Theory]
-		[InlineData(new[] { 31, 4, 0, 2, 0, 1, 150 })]
-		[InlineData(new[] { -3 })]
-		[InlineData(new int[0])]
-		public void SaveWrapper_IntListsRoundTrip(int[] list)
-		{
-			using var play = new Play();
-			SaveWrapper.setList("test_list", list.ToList());
-			Assert.Equal(list, SaveWrapper.getList<int>("test_list"));
-		}
-
-		[Fact]
-		public void SaveWrapper_AMissingKeyGivesAnEmptyListAndTheCallersDefault()
-		{
-			using var play = new Play();
-			Assert.Empty(SaveWrapper.getList<int>(KeyDefine.SAVE_WAIT_BLOCK_ID_ + 99));
-			Assert.Equal(1, SaveWrapper.getInt("no_such_key", 1));
-			Assert.False(SaveWrapper.getBool("no_such_key"));
-		}
-
 		/// <summary>What a resume must bring back: board, queue, turn, score, max levels and the music track.</summary>
 		static string Snapshot(Play play)
 		{

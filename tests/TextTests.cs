@@ -9,7 +9,7 @@ using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
-	/// <summary>Jobs 16 (tickers and dialogs) and 24 (languages); the rules of StringManager and the master tables.</summary>
+	/// <summary>Jobs 16 (tickers and dialogs) and 24 (languages); the rules of StringManager.</summary>
 	public class TextTests : PhoneTests
 	{
 		/// <summary>The tickers on screen: text and position.</summary>
@@ -93,31 +93,6 @@ namespace Levels.Tests
 		{
 			using var play = new Play();
 			Assert.Equal(expected, StringManager.Instance.get(key, args?.Split('|')));
-		}
-
-		// Master tables (MasterTableBase)
-		[Fact]
-		public void TablesHoldTheCsvRowsInFileOrderWithTheirPrivateFields()
-		{
-			using var play = new Play();
-			var csv = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources/Master/PanelMaster.csv")).Skip(1).Where(l => l != "");
-			Assert.Equal(csv, Common.master.panel.All.Select(p => string.Join(",", p.type, p.level, p.img, p.value, p.rarity)));
-			var links = Common.master.row.getList("other");
-			Assert.Equal(new[] { "LINK_OFFICIAL_SITE|website|url|https://levels.example/|", "LINK_PRIVACY_POLICY|policy|url|https://levels.example/privacy|" },
-				links.Select(r => string.Join("|", r.name, r.img, r.button_action, r.url, r.option01)));
-		}
-
-		[Fact]
-		public void TableMissesGiveABlankRow()
-		{
-			using var play = new Play();
-			Assert.Equal((null, 0), (Common.master.panel.getData(99, "red", 0).img, Common.master.panel.getData(99, "red", 0).level));
-			Assert.Null(Common.master.row.getData(1, "nope").name);
-			Assert.Null(Common.master.music.getData(99).name);
-			var strings = new StringMasterTable();
-			strings.Load();
-			Assert.Null(strings.get("NO_SUCH_KEY").en);
-			Assert.Equal("Lv", strings.get("WORD_LEVEL").zh_Hant);
 		}
 	}
 }

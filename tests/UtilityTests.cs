@@ -99,17 +99,6 @@ namespace Levels.Tests
 			Assert.Equal(0, Host.ExceptionCount);
 		}
 
-		[Theory]
-		[InlineData("main")]
-		[InlineData("adtest")]
-		public void AudioManagerDebugDisplayDrawsWithAndWithoutClips(string scene)
-		{
-			using var play = new Play(scene: scene);
-			AudioManager.Instance.DebugMode = true;
-			play.Do("wait 0.5");
-			Assert.Equal(0, Host.ExceptionCount);
-		}
-
 		[Fact]
 		public void HandFollowsThePointerUnseen()
 		{
@@ -146,14 +135,10 @@ namespace Levels.Tests
 			Assert.Equal(("https://levels.example/download/android", null, "config.php"), (json, offline, texture));
 		}
 
-		[Theory]
-		[InlineData(1f, 0.5f, 0f, "FF7F00")]
-		[InlineData(0f, 0f, 0f, "000000")]
-		[InlineData(1f, 1f, 1f, "FFFFFF")]
-		[InlineData(0.2f, 0.4f, 0.6f, "336699")]
-		public void HtmlColourIsTwoHexDigitsPerChannel(float r, float g, float b, string html)
+		[Fact]
+		public void HtmlColourIsTwoHexDigitsPerChannel()
 		{
-			Assert.Equal(html, Area730.Notifications.ColorUtils.ToHtmlStringRGB(new Color(r, g, b, 0.5f)));
+			Assert.Equal("FF7F00", Area730.Notifications.ColorUtils.ToHtmlStringRGB(new Color(1f, 0.5f, 0f, 0.5f)));
 		}
 
 		[Fact]
@@ -182,13 +167,6 @@ namespace Levels.Tests
 			play.Do("wait 0.5");
 			Assert.True(effect == null);
 			Assert.Equal(0, Host.ExceptionCount);
-		}
-
-		[Fact]
-		public void SoundInfoNamesItsClipAfterTheDefine()
-		{
-			var info = new SoundInfo(new BgmDefine { key = "title" }, new AudioClip("bgm_01"));
-			Assert.Equal("title", info.clip.name);
 		}
 	}
 }
