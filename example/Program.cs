@@ -16,18 +16,18 @@ namespace Levels.Example
 			string data = "save", lang = "en", scene = "main";
 			int seed = Environment.TickCount;
 			for (int i = 0; i < args.Length; i += 2) {
-				if (i + 1 == args.Length) {
-					Console.Error.WriteLine("option " + args[i] + " needs a value");
-					return 2;
-				}
+				if (i + 1 == args.Length) return Usage("option " + args[i] + " needs a value");
 				switch (args[i]) {
 					case "--data": data = args[i + 1]; break;
 					case "--lang": lang = args[i + 1]; break;
-					case "--seed": seed = int.Parse(args[i + 1]); break;
-					case "--scene": scene = args[i + 1]; break;
-					default:
-						Console.Error.WriteLine("unknown option " + args[i]);
-						return 2;
+					case "--seed":
+						if (!int.TryParse(args[i + 1], out seed)) return Usage("--seed needs a number");
+						break;
+					case "--scene":
+						scene = args[i + 1];
+						if (scene != "main" && scene != "adtest" && scene != "debugtest") return Usage("unknown scene " + scene);
+						break;
+					default: return Usage("unknown option " + args[i]);
 				}
 			}
 			Directory.CreateDirectory(data);
@@ -43,6 +43,13 @@ namespace Levels.Example
 			}
 			if (!Host.HasQuit) Host.Quit();
 			return 0;
+		}
+
+		static int Usage(string problem)
+		{
+			Console.Error.WriteLine(problem);
+			Console.Error.WriteLine("usage: dotnet run --project example [-- --data DIR --lang ja|en|de|kr|zh_Hans|zh_Hant --seed N --scene main|adtest|debugtest]");
+			return 2;
 		}
 
 		/// <summary>The device language that gives each of the game's text columns.</summary>

@@ -12,8 +12,8 @@ public class MasterBase {
 
 /// <summary>
 /// Loads a CSV TextAsset: the first line names the properties, each later line is one row. Fields
-/// are split on ',' and converted to the property's type; an empty field leaves the type's
-/// default (0, or an empty string). Blank lines are skipped.
+/// are split on ',' and converted to the property's type (int or string); an empty field gives 0
+/// or an empty string. Blank lines are skipped.
 /// </summary>
 public class MasterTableBase<T> where T : MasterBase, new() {
     public List<T> All {
@@ -52,13 +52,7 @@ public class MasterTableBase<T> where T : MasterBase, new() {
 
     private static object _convert(string field, Type type) {
         if (field == string.Empty) {
-            return (type == typeof(string)) ? string.Empty : (type.IsValueType ? Activator.CreateInstance(type) : null);
-        }
-        if (type.IsEnum) {
-            return Enum.Parse(type, field, true);
-        }
-        if (type == typeof(bool)) {
-            return field == "1" || field.ToLowerInvariant() == "true";
+            return (type == typeof(string)) ? string.Empty : (object)0;
         }
         return Convert.ChangeType(field, type, CultureInfo.InvariantCulture);
     }

@@ -101,7 +101,7 @@ namespace Levels.Tests
 			Assert.Empty(bc.generator.waitBlockInfoList);
 			Assert.Equal(6, bc.generator.red_block_appear_count);
 			foreach (var b in Game.Blocks()) {
-				Assert.True(Vector3.Distance(bc.generator.convertPosition(b.info.col_pos, b.info.row_pos), b.transform.position) < 0.01f);
+				Assert.True((bc.generator.convertPosition(b.info.col_pos, b.info.row_pos) - b.transform.position).magnitude < 0.01f);
 			}
 			Assert.Equal(0, Host.ExceptionCount);
 		}

@@ -158,11 +158,10 @@ namespace Levels.Tests
 			play.Do("pause");
 			Assert.Equal("[Notifications] scheduled #1 in 24 h: Levels - Your blocks are waiting! Come back and go for a new high score.", play.Output.Last());
 			play.Do("resume");
-			Assert.Empty(DeviceNotifications.Scheduled);
+			Assert.Equal("[Notifications] cancelled all scheduled notifications (1)", play.Printed("[Notifications]").Last());
 			play.Do("pause", "quit");
-			Assert.Single(DeviceNotifications.Scheduled);
 			play.Start();
-			Assert.Empty(DeviceNotifications.Scheduled);
+			Assert.Equal("[Notifications] cancelled all scheduled notifications (1)", play.Printed("[Notifications]").Last());
 		}
 
 		// Job 22

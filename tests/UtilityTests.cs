@@ -128,11 +128,12 @@ namespace Levels.Tests
 		{
 			using var play = new Play();
 			string url = "https://api.example/levels/config.php", json = null, offline = "not called", texture = null;
-			Tack.NetworkService.Instance.downloadJson(url, node => json = node["android"]["dialog_url"].Value);
-			Tack.NetworkService.Instance.downloadJson("https://offline.example/x.json", node => offline = node?.Value);
+			Tack.NetworkService.Instance.downloadJson(url, node => json = node.ToString());
+			Tack.NetworkService.Instance.downloadJson("https://offline.example/x.json", node => offline = node?.ToString());
 			Tack.NetworkService.Instance.downloadTexture(url, t => texture = t.name);
 			play.Do("wait 0.5");
-			Assert.Equal(("https://levels.example/download/android", null, "config.php"), (json, offline, texture));
+			Assert.Contains("\"dialog_url\":\"https://levels.example/download/android\"", json);
+			Assert.Equal((null, "config.php"), (offline, texture));
 		}
 
 		[Fact]
@@ -145,7 +146,7 @@ namespace Levels.Tests
 		public void DataHolderPrintsEachNotification()
 		{
 			using var play = new Play();
-			var holder = ScriptableObject.CreateInstance<DataHolder>();
+			var holder = new DataHolder();
 			holder.notifications.Add(new NotificationInstance { id = 1, title = "Levels", body = "Come back", delay = 24L * 3600 * 1000 });
 			holder.notifications.Add(new NotificationInstance { id = 2, title = "Levels", body = "Soon", delay = 30L * 60 * 1000 });
 			play.Output.Clear();

@@ -31,8 +31,6 @@ namespace Area730.Notifications {
 	public static class DeviceNotifications {
 		static readonly List<NotificationInstance> scheduled = new List<NotificationInstance>();
 
-		public static List<NotificationInstance> Scheduled => scheduled;
-
 		public static void Schedule(NotificationInstance n) {
 			if (n == null) return;
 			scheduled.Add(n);

@@ -47,28 +47,22 @@ namespace UnityEngine.Purchasing {
 	public class IDs : IEnumerable<KeyValuePair<string, string>> {
 		readonly Dictionary<string, string> byStore = new Dictionary<string, string>();
 		public void Add(string id, params string[] stores) { foreach (var s in stores) byStore[s] = id; }
-		internal string For(string store) { return byStore.TryGetValue(store, out var id) ? id : null; }
 		public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return byStore.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	public class ProductDefinition {
 		public string id { get; }
-		public string storeSpecificId { get; }
-		internal ProductDefinition(string id, string storeSpecificId) {
-			this.id = id; this.storeSpecificId = storeSpecificId;
-		}
+		internal ProductDefinition(string id) { this.id = id; }
 	}
 
 	public class ProductMetadata {
-		public string localizedPriceString { get; }
 		public string localizedTitle { get; }
 		public string localizedDescription { get; }
 		public string isoCurrencyCode { get; }
 		public decimal localizedPrice { get; }
-		internal ProductMetadata(string priceString, string title, string description, string currencyCode, decimal price) {
-			localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
-			isoCurrencyCode = currencyCode; localizedPrice = price;
+		internal ProductMetadata(string title, string description, string currencyCode, decimal price) {
+			localizedTitle = title; localizedDescription = description; isoCurrencyCode = currencyCode; localizedPrice = price;
 		}
 	}
 
@@ -76,7 +70,6 @@ namespace UnityEngine.Purchasing {
 		public ProductDefinition definition { get; }
 		public ProductMetadata metadata { get; }
 		public bool availableToPurchase { get; internal set; }
-		public string transactionID { get; internal set; }
 		internal Product(ProductDefinition definition, ProductMetadata metadata) { this.definition = definition; this.metadata = metadata; }
 	}
 
@@ -92,7 +85,7 @@ namespace UnityEngine.Purchasing {
 	}
 
 	public class ConfigurationBuilder {
-		internal readonly List<(string id, IDs ids)> products = new List<(string, IDs)>();
+		internal readonly List<string> products = new List<string>();
 		readonly StoreConfiguration config = new StoreConfiguration();
 
 		ConfigurationBuilder() { }
@@ -101,7 +94,7 @@ namespace UnityEngine.Purchasing {
 		public T Configure<T>() where T : IStoreConfiguration { return (T)(object)config; }
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) {
-			products.Add((id, storeIDs));
+			products.Add(id);
 			return this;
 		}
 
@@ -113,9 +106,9 @@ namespace UnityEngine.Purchasing {
 	public static class UnityPurchasing {
 		/// <summary>Makes the products the builder names and reports OnInitialized at once.</summary>
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
-			var products = builder.products.Select(p => StoreStandIn.MakeProduct(p.id, p.ids)).ToArray();
+			var products = builder.products.Select(StoreStandIn.MakeProduct).ToArray();
 			ServiceLog.Say("[IAP] store ready with " + products.Length + " products: "
-				+ string.Join(", ", products.Select(p => p.definition.id + " \"" + p.metadata.localizedTitle + "\" " + p.metadata.localizedPriceString)));
+				+ string.Join(", ", products.Select(p => p.definition.id + " \"" + p.metadata.localizedTitle + "\" " + p.metadata.localizedPrice + " " + p.metadata.isoCurrencyCode)));
 			listener.OnInitialized(new StoreStandIn.Controller(listener, products), new StoreStandIn.Extensions());
 		}
 	}
@@ -126,25 +119,22 @@ namespace UnityEngine.Purchasing {
 	/// </summary>
 	public static class StoreStandIn {
 		static bool pay;
-		static int transactions;
 
 		static StoreStandIn() {
 			Host.FrameTick += Flush;
-			// A fresh "process": the store is unpaid again, its transactions count from 1, no answer is pending.
-			Host.Resetting += () => { pay = false; transactions = 0; pending.Clear(); };
+			// A fresh "process": the store is unpaid again, no answer is pending.
+			Host.Resetting += () => { pay = false; pending.Clear(); };
 		}
 
 		/// <summary>For tests only: true makes the next purchases succeed (ProcessPurchase), false makes them unpaid again.</summary>
 		public static void PayForTest(bool pay) { StoreStandIn.pay = pay; }
 
-		internal static Product MakeProduct(string id, IDs ids) {
-			string storeId = ids?.For(GooglePlay.Name) ?? id;
+		internal static Product MakeProduct(string id) {
 			// The metadata is read off the id: "Stone01" is titled "Stone 01" and costs 1 (its number), in USD.
 			string title = Regex.Replace(id.Replace('_', ' ').Replace('.', ' '), "(?<=[A-Za-z])(?=[0-9])|(?<=[a-z])(?=[A-Z])", " ").Trim();
 			var number = Regex.Match(id, "[0-9]+");
 			decimal price = number.Success ? decimal.Parse(number.Value) : 0m;
-			string priceString = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-			var product = new Product(new ProductDefinition(id, storeId), new ProductMetadata(priceString, title, title, "USD", price));
+			var product = new Product(new ProductDefinition(id), new ProductMetadata(title, title, "USD", price));
 			product.availableToPurchase = true;
 			return product;
 		}
@@ -155,10 +145,9 @@ namespace UnityEngine.Purchasing {
 			internal Controller(IStoreListener listener, Product[] items) { this.listener = listener; products = new ProductCollection(items); }
 
 			public void InitiatePurchase(Product product) {
-				string name = product.definition.id + " (" + product.definition.storeSpecificId + ")";
+				string name = product.definition.id;
 				if (pay) {
-					product.transactionID = "test-" + (++transactions);
-					ServiceLog.Say("[IAP] purchase " + name + ": paid (test), transaction " + product.transactionID);
+					ServiceLog.Say("[IAP] purchase " + name + ": paid (test)");
 					NextFrame(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
 				} else {
 					ServiceLog.Say("[IAP] purchase " + name + ": store answered unpaid (UserCancelled)");

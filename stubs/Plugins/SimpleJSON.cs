@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace SimpleJSON {
-	/// <summary>A node of parsed JSON: an object, an array or a value. A missing key gives an empty node.</summary>
+	/// <summary>A node of parsed JSON: an object, an array or a value.</summary>
 	public class JSONNode {
 		readonly JsonNode node;
 
@@ -16,22 +16,7 @@ namespace SimpleJSON {
 			catch (JsonException) { return null; }
 		}
 
-		public JSONNode this[string key] {
-			get { return new JSONNode(node is JsonObject o && o.TryGetPropertyValue(key, out var v) ? v : null); }
-		}
-
-		/// <summary>The value as text ("" for a missing node, JSON text for an object or array).</summary>
-		public string Value {
-			get {
-				if (node == null) return string.Empty;
-				if (node is JsonValue v) {
-					if (v.TryGetValue(out string s)) return s;
-					return v.ToJsonString();
-				}
-				return node.ToJsonString();
-			}
-		}
-
+		/// <summary>The node as JSON text.</summary>
 		public override string ToString() { return node == null ? "null" : node.ToJsonString(); }
 	}
 }

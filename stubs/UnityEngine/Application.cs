@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: the device and the frame clock (Application, Screen, Time, QualitySettings, Debug, GUI) on an Android phone.
 using System;
 using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -33,8 +32,8 @@ namespace UnityEngine
 		/// <summary>Asks the player to quit: Host.Quit runs at the end of the frame.</summary>
 		public static void Quit() { Engine.quitRequested = true; }
 
-		/// <summary>Writes a blank screen-sized PNG at the end of the frame; a relative name goes under persistentDataPath, as on a phone.</summary>
-		public static void CaptureScreenshot(string filename, int superSize = 0)
+		/// <summary>Writes a blank placeholder file at the end of the frame (nothing is drawn); a relative name goes under persistentDataPath, as on a phone.</summary>
+		public static void CaptureScreenshot(string filename)
 		{
 			Engine.screenshots.Add(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename));
 		}
@@ -43,7 +42,7 @@ namespace UnityEngine
 		{
 			string dir = Path.GetDirectoryName(path);
 			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-			File.WriteAllBytes(path, Png.Blank(Screen.width, Screen.height));
+			File.WriteAllBytes(path, Array.Empty<byte>());
 		}
 	}
 
@@ -86,68 +85,5 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Box(Rect position, string text) { }
 		public static bool Button(Rect position, string text) => false;
-	}
-
-	/// <summary>Blank PNG images (there is no renderer).</summary>
-	internal static class Png
-	{
-		static uint[] _table;
-
-		internal static byte[] Blank(int width, int height)
-		{
-			width = Math.Max(width, 1);
-			height = Math.Max(height, 1);
-			var raw = new byte[(width * 3 + 1) * height];
-			for (int i = 0; i < raw.Length; i++) raw[i] = (i % (width * 3 + 1)) == 0 ? (byte)0 : (byte)255;
-			byte[] packed;
-			using (var ms = new MemoryStream()) {
-				using (var z = new ZLibStream(ms, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
-				packed = ms.ToArray();
-			}
-			using var png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			var header = new byte[13];
-			_be(header, 0, (uint)width);
-			_be(header, 4, (uint)height);
-			header[8] = 8;  // bit depth
-			header[9] = 2;  // RGB
-			_chunk(png, "IHDR", header);
-			_chunk(png, "IDAT", packed);
-			_chunk(png, "IEND", Array.Empty<byte>());
-			return png.ToArray();
-		}
-
-		static void _be(byte[] b, int at, uint v)
-		{
-			b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v;
-		}
-
-		static void _chunk(Stream s, string type, byte[] data)
-		{
-			var head = new byte[8];
-			_be(head, 0, (uint)data.Length);
-			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
-			s.Write(head, 0, 8);
-			s.Write(data, 0, data.Length);
-			uint crc = _crc(_crc(0xFFFFFFFFu, head, 4, 4), data, 0, data.Length) ^ 0xFFFFFFFFu;
-			var tail = new byte[4];
-			_be(tail, 0, crc);
-			s.Write(tail, 0, 4);
-		}
-
-		static uint _crc(uint c, byte[] b, int at, int n)
-		{
-			if (_table == null) {
-				var t = new uint[256];
-				for (uint i = 0; i < 256; i++) {
-					uint v = i;
-					for (int k = 0; k < 8; k++) v = (v & 1) != 0 ? 0xEDB88320u ^ (v >> 1) : v >> 1;
-					t[i] = v;
-				}
-				_table = t;
-			}
-			for (int i = at; i < at + n; i++) c = _table[(c ^ b[i]) & 0xFF] ^ (c >> 8);
-			return c;
-		}
 	}
 }

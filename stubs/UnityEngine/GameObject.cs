@@ -16,8 +16,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_DontDestroy;
 		[NonSerialized] internal bool m_PendingDestroy;
 
-		public int layer;
-
 		public GameObject(string name)
 		{
 			m_Name = name ?? string.Empty;
@@ -134,18 +132,17 @@ namespace UnityEngine
 
 		// ---------- finding (active scene objects only)
 
-		/// <summary>The first active object whose path ends with the given path ("UICanvas/Tutorial"); a trailing "/" is ignored, a leading one anchors at the root.</summary>
+		/// <summary>The first active object whose path ends with the given path ("UICanvas/Tutorial"); a trailing "/" is ignored.</summary>
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
 			var segments = name.Split('/').Where(s => s.Length > 0).ToArray();
 			if (segments.Length == 0) return null;
-			bool anchored = name.StartsWith("/", StringComparison.Ordinal);
 			foreach (var go in Engine.SceneObjects(true)) {
 				var t = go.m_Transform;
 				int i = segments.Length - 1;
 				for (; i >= 0 && !(t is null) && t.m_GameObject.m_Name == segments[i]; i--) t = t.m_Parent;
-				if (i < 0 && (!anchored || t is null)) return go;
+				if (i < 0) return go;
 			}
 			return null;
 		}

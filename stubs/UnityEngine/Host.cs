@@ -206,7 +206,7 @@ namespace UnityEngine
 
 		sealed class Magic
 		{
-			internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnGUI;
+			internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnGUI;
 		}
 
 		static readonly Dictionary<Type, Magic> _magic = new Dictionary<Type, Magic>();
@@ -224,7 +224,6 @@ namespace UnityEngine
 					Update = FindMethod(type, "Update", Type.EmptyTypes),
 					LateUpdate = FindMethod(type, "LateUpdate", Type.EmptyTypes),
 					OnDisable = FindMethod(type, "OnDisable", Type.EmptyTypes),
-					OnDestroy = FindMethod(type, "OnDestroy", Type.EmptyTypes),
 					OnGUI = FindMethod(type, "OnGUI", Type.EmptyTypes),
 				};
 				_magic[type] = m;
@@ -389,9 +388,6 @@ namespace UnityEngine
 			var tree = Subtree(go, false);
 			var list = _behaviours(tree);
 			foreach (var b in list) Disable(b);
-			foreach (var b in list) {
-				if (b.m_Awoken && !b.m_Destroyed) _call(b, _methods(b).OnDestroy);
-			}
 			foreach (var g in tree) {
 				g.m_Destroyed = true;
 				foreach (var c in g.m_Components) c.m_Destroyed = true;
@@ -406,7 +402,6 @@ namespace UnityEngine
 		{
 			if (c is Behaviour b) {
 				Disable(b);
-				if (b.m_Awoken) _call(b, _methods(b).OnDestroy);
 				behaviours.Remove(b);
 			}
 			c.m_Destroyed = true;
@@ -419,13 +414,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, (Vector3 position, Quaternion rotation)? place)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			var source = original as GameObject ?? (original as Component)?.m_GameObject;
-			if (source is null) {
-				var asset = (Object)Serializer._new(original.GetType());
-				Serializer.CopyFields(original, asset, null);
-				asset.m_Name = original.m_Name + "(Clone)";
-				return asset;
-			}
+			var source = original as GameObject ?? ((Component)original).m_GameObject;
 			var map = new Dictionary<Object, Object>();
 			var pairs = new List<(Component, Component)>();
 			var root = _cloneTree(source, null, map, pairs);
@@ -443,7 +432,6 @@ namespace UnityEngine
 			var go = new GameObject(source.m_Name);
 			if (source.m_Transform is RectTransform) go.AddComponent(typeof(RectTransform));
 			go.m_Tag = source.m_Tag;
-			go.layer = source.layer;
 			go.m_ActiveSelf = source.m_ActiveSelf;
 			if (!(parent is null)) {
 				roots.Remove(go);

@@ -41,7 +41,7 @@ namespace UnityEngine
 
 		// ---------- destroying
 
-		/// <summary>Takes effect at the end of the frame (or t seconds later): OnDisable, then OnDestroy, children too.</summary>
+		/// <summary>Takes effect at the end of the frame (or t seconds later): OnDisable runs, children too.</summary>
 		public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
 
 		/// <summary>A root object (or a component on one) survives the next Host.LoadScene.</summary>
@@ -94,17 +94,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DisallowMultipleComponent : Attribute { }
 
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
-			so.m_Name = string.Empty;
-			return so;
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-	}
+	public class ScriptableObject : Object { }
 
 	/// <summary>
 	/// Copies as the engine serializes: public and [SerializeField] fields of primitives, enums, strings, engine

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: Social (the leaderboards) with its local platform: the player signs in at once and reported scores are kept and printed.
+// Stand-in for the Unity engine: Social (the leaderboards) with its local platform: the player signs in at once and reported scores are printed.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -17,25 +16,22 @@ namespace UnityEngine.SocialPlatforms
 		void ReportScore(long score, string board, Action<bool> callback);
 	}
 
-	/// <summary>The device's local platform: one local player; scores kept in Reported, in order.</summary>
+	/// <summary>The device's local platform: one local player; reported scores are printed.</summary>
 	public class Local : ISocialPlatform
 	{
 		sealed class Player : ILocalUser
 		{
-			public string userName => "Player";
 			public bool authenticated { get; private set; }
 
 			public void Authenticate(Action<bool> callback)
 			{
 				authenticated = true;
-				Engine.Print("[social] signed in: " + userName);
+				Engine.Print("[social] signed in: Player");
 				callback?.Invoke(true);
 			}
 		}
 
 		readonly Player m_Player = new Player();
-
-		public readonly List<KeyValuePair<string, long>> Reported = new List<KeyValuePair<string, long>>();
 
 		public ILocalUser localUser => m_Player;
 
@@ -46,7 +42,6 @@ namespace UnityEngine.SocialPlatforms
 				callback?.Invoke(false);
 				return;
 			}
-			Reported.Add(new KeyValuePair<string, long>(board, score));
 			Engine.Print("[social] score " + score + " for " + board);
 			callback?.Invoke(true);
 		}
