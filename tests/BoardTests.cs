@@ -39,7 +39,7 @@ namespace Levels.Tests
 			Assert.Single(play.Printed("初回起動"));
 			Assert.Equal(GameService.STATE.PLAYING, GameService.state);
 			Assert.Equal(board, play.Board());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -54,7 +54,7 @@ namespace Levels.Tests
 			Assert.Equal(25, play.Board().Count);
 			Assert.Contains("TitleText: Beginner goals", play.Screen());
 			Assert.Equal(1, SaveWrapper.getInt(KeyDefine.PLAY_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -86,7 +86,7 @@ namespace Levels.Tests
 			Assert.True(SaveWrapper.getBool(KeyDefine.TUTORIAL_IS_COMPLETE_ON_FIRST_DEMO));
 			Assert.Equal(GameService.STATE.PLAYING, GameService.state);
 			Assert.Equal(25, play.Board().Count);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -103,7 +103,7 @@ namespace Levels.Tests
 			foreach (var b in Game.Blocks()) {
 				Assert.True((bc.generator.convertPosition(b.info.col_pos, b.info.row_pos) - b.transform.position).magnitude < 0.01f);
 			}
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -129,7 +129,7 @@ namespace Levels.Tests
 			var glowing = Glowing(seconds: 3);
 			Assert.NotEmpty(glowing);
 			Assert.Equal(Game.Blocks().Where(b => b.info.is_movable).Select(b => b.info.id).OrderBy(i => i), glowing);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		/// <summary>Each outcome of a swipe onto a neighbour on the seed-1 board, as the cell shows it afterwards.</summary>
@@ -148,7 +148,7 @@ namespace Levels.Tests
 				Assert.Contains("Ticker(Clone)/Panel/Text: " + advice, play.Screen());
 				Assert.Contains("[sound] play button50", play.Output); // the shake
 			}
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		/// <summary>BlockMover.execMerge for every type pair and level relation, with the advice shown in advice mode.</summary>
@@ -179,7 +179,7 @@ namespace Levels.Tests
 			play.Do("wait 1");
 			if (advice != "") Assert.Contains("Ticker(Clone)/Panel/Text: " + advice, play.Screen());
 			else Assert.DoesNotContain("Ticker(Clone)", play.Screen());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		/// <summary>Only an orthogonal neighbour is a move, in the direction getMoveDir names; the block itself, diagonals and far blocks are not.</summary>
@@ -201,7 +201,7 @@ namespace Levels.Tests
 			Set(to, "B", 1);
 			Assert.Equal(expected, mover.getMoveDir(from, to));
 			Assert.Equal(expected != BlockMover.Dir.NONE, mover.isMovablePosition(from, to));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		/// <summary>
@@ -228,7 +228,7 @@ namespace Levels.Tests
 			expected[(c, r)] = after[(c, r)];
 			Assert.DoesNotContain(after[(c, r)], before.Values);
 			Assert.Equal(expected.OrderBy(p => p.Key), after.OrderBy(p => p.Key));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		static global::Block At(int col, int row)

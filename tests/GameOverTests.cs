@@ -46,7 +46,7 @@ namespace Levels.Tests
 			Assert.Contains("Scores/Stone/Text: 0", play.Screen());
 			Assert.Equal(2, SaveWrapper.getInt(KeyDefine.LAST_THUNDER_COUNT));
 			Assert.Equal(0, SaveWrapper.getInt(KeyDefine.GAMEOVER_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -63,7 +63,7 @@ namespace Levels.Tests
 			Assert.DoesNotContain("No moves left!", play.Screen());
 			Assert.Contains("TitleText: Rank: E", play.Screen());
 			Assert.Equal(1, SaveWrapper.getInt(KeyDefine.GAMEOVER_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -99,7 +99,7 @@ namespace Levels.Tests
 			Assert.Single(play.Printed("[UnityAds] show"));
 			Assert.Equal(7, Count(play, "Y1"));
 			Assert.Equal(2, SaveWrapper.getInt(KeyDefine.LAST_THUNDER_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -114,7 +114,7 @@ namespace Levels.Tests
 			play.Do("tap item_close", "wait 1");
 			Assert.Contains("TitleText: No moves left!", play.Screen());
 			Assert.False(GameService.is_purchase_mode);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -155,7 +155,7 @@ namespace Levels.Tests
 			Assert.Contains("Scores/CurrentScore: 0", play.Screen());
 			Assert.False(SaveWrapper.getBool(KeyDefine.IS_GOT_GAMEOVER_STONE));
 			Assert.Equal(1, SaveWrapper.getInt(KeyDefine.GAMEOVER_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]

@@ -52,7 +52,7 @@ namespace Levels.Tests
 			Assert.Equal(GameService.STATE.PLAYING, GameService.state);
 			Assert.Equal(1f, AudioManager.Instance.CurrentAudioSource.volume);
 			Assert.Equal(new[] { "[sound] play select01", "[sound] play button01" }, play.Printed("[sound]"));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -81,7 +81,7 @@ namespace Levels.Tests
 			play.Do("press " + answer, "wait 1");
 			Assert.Equal(state, GameService.state);
 			Assert.Equal(answer == "OK", play.Screen().Contains("Button(Clone)/Text: Play again"));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -94,7 +94,7 @@ namespace Levels.Tests
 			Assert.Equal(new[] { "Y1", "Y1" }, play.Board().Values);
 			Assert.Contains("TutorialText: Slide the left block onto the right one!", play.Screen());
 			Assert.False(SaveWrapper.getBool(KeyDefine.TUTORIAL_IS_COMPLETE_ON_FIRST_DEMO));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -141,7 +141,7 @@ namespace Levels.Tests
 			play.Do("tap item_open", "tab record");
 			Assert.All(new[] { "/Name: Best score", "/Description: 1234 (", "/Description: 5678", "/Description: Lv4" }, t => Assert.Contains(t, play.Screen()));
 			Assert.Equal(("Highest blue block made", "blue_lv04"), Rows()[5]);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -213,7 +213,7 @@ namespace Levels.Tests
 			Assert.Equal(1, SaveWrapper.getInt(KeyDefine.PURCHASE_COUNT_ID_ + "Stone02"));
 			Assert.Contains("Scores/Stone/Text: 510", play.Screen());
 			Assert.Contains("TitleText: Thank you for your purchase! Stones +500", play.Screen());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]

@@ -27,6 +27,9 @@ namespace Levels.Tests
 			"swipe 0 1 right", "wait 10", "swipe 1 0 up", "wait 8", "swipe 1 1 left", "wait 10",
 		};
 
+		/// <summary>The exceptions from the game's callbacks that the engine printed since the last start.</summary>
+		public static int ExceptionCount { get; private set; }
+
 		/// <summary>The scene's shared lookup points, once the game has started.</summary>
 		public static CommonClasses Common => GameObject.Find("CommonClasses").GetComponent<CommonClasses>();
 		public static BlockClasses Classes => GameObject.Find("BlockClasses").GetComponent<BlockClasses>();
@@ -42,7 +45,11 @@ namespace Levels.Tests
 		/// <summary>Starts the app (again) on this phone's data, as a new process.</summary>
 		public void Start(string scene = "main")
 		{
-			Host.Print = line => Output.Add(line);
+			ExceptionCount = 0;
+			Host.Print = line => {
+				Output.Add(line);
+				if (line.StartsWith("Exception: ")) ExceptionCount++;
+			};
 			Game.Start(DataPath, _language, _seed, scene);
 		}
 

@@ -27,7 +27,7 @@ namespace Levels.Tests
 			Assert.Contains("Warning! A red Lv5 block has appeared!", screen);
 			Assert.Single(play.Printed("[sound] play boss01"));
 			Assert.Equal(5, SaveWrapper.getInt(KeyDefine.HIGH_RED_APPEAR_LEVEL));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -75,7 +75,7 @@ namespace Levels.Tests
 			Assert.Contains("turn up to 7 red blocks", play.Screen());
 			play.Do("press OK");
 			Assert.DoesNotContain("DialogView", play.Screen());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -126,7 +126,7 @@ namespace Levels.Tests
 			play.Do("swipe 0 0 right");
 			Assert.True(Done(101) && Open(102));
 			Assert.False(Done(102) || Open(103));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -194,7 +194,7 @@ namespace Levels.Tests
 			Assert.Contains("UnderTutorialTextBig: Goal 2: Make a blue Lv3", play.Screen());
 			Assert.Contains("UnderTutorialTextSmall: Merge two blue Lv2 blocks.", play.Screen());
 			Assert.True(Goal(1));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -216,7 +216,7 @@ namespace Levels.Tests
 			Assert.False(GameService.is_advice_mode);
 			Assert.Single(play.Printed("[sound] play clapping-hands1"));
 			Assert.Contains("Records/Red/Text", play.Screen());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]

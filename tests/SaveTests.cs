@@ -37,7 +37,7 @@ namespace Levels.Tests
 			play.Start();
 			Assert.Equal(seen, Snapshot(play));
 			Assert.Contains("turn 4", seen);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -56,7 +56,7 @@ namespace Levels.Tests
 				Assert.Equal(new[] { info.id, info.level, (int)info.type, info.rarity, info.value },
 					SaveWrapper.getList<int>(KeyDefine.SAVE_WAIT_BLOCK_ID_ + i));
 			}
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -74,7 +74,7 @@ namespace Levels.Tests
 			var ids = Game.Blocks().Select(b => b.info.id).Concat(generator.waitBlockInfoList.Select(i => i.id)).ToList();
 			Assert.Equal(ids.Count, ids.Distinct().Count()); // the id counter resumed too
 			Assert.Equal(new[] { 1, 1, 1, 2, 2, 2 }, dealt.Where(i => i.type == global::Block.Type.RED).Select(i => i.level).OrderBy(l => l)); // counts 7-12
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		/// <summary>What a resume must bring back: board, queue, turn, score, max levels and the music track.</summary>

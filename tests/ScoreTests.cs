@@ -65,7 +65,7 @@ namespace Levels.Tests
 			Assert.Single(play.Printed("[sound] play coin03"));
 			Assert.Equal(33, SaveWrapper.getInt(KeyDefine.HIGH_SCORE));
 			Assert.Equal(33, SaveWrapper.getInt(KeyDefine.TOTAL_ALL_SCORE));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Theory]
@@ -80,7 +80,7 @@ namespace Levels.Tests
 
 			Assert.Equal(ticker, play.Screen().Contains("You beat your best score of " + best + "!"));
 			Assert.Equal(213, SaveWrapper.getInt(KeyDefine.HIGH_SCORE));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -95,7 +95,7 @@ namespace Levels.Tests
 
 			Assert.DoesNotContain("You beat your best score", play.Screen());
 			Assert.Equal(246, SaveWrapper.getInt(KeyDefine.HIGH_SCORE));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -158,7 +158,7 @@ namespace Levels.Tests
 
 			Assert.Contains("Scores/Stone/Text: " + expected, play.Screen());
 			Assert.Equal(expected, SaveWrapper.getInt(KeyDefine.CURRENT_STONE_COUNT));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 	}
 }

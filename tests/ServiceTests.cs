@@ -75,7 +75,7 @@ namespace Levels.Tests
 			// The boot sets the ads up once, the config's Android part a second time.
 			Assert.Equal(3, play.Output.Count(l => l == "adg"));
 			Assert.Equal(2, play.Printed(AdgSetUp).Count());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -85,7 +85,7 @@ namespace Levels.Tests
 			Assert.Null(Common.network.getSavedConfig());
 			Assert.Single(play.Printed(AdgSetUp));
 			Assert.Equal(25, play.Board().Count);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		});
 
 		[Theory]
@@ -122,7 +122,7 @@ namespace Levels.Tests
 			Assert.Equal(AdMob + " loaded", play.Printed("[AdMob]").Last());
 			Assert.Equal(adg, play.Printed("[ADG] interstitial YOUR_ADG_INTERSTITIAL_ANDROID_ID_ja shown and closed").Any());
 			Assert.Equal(25, play.Board().Count);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -134,7 +134,7 @@ namespace Levels.Tests
 			Assert.Empty(play.Printed("shown and closed"));
 			play.Do("wait 0.2");
 			Assert.Single(play.Printed("[ADG] interstitial YOUR_ADG_INTERSTITIAL_ANDROID_ID_other shown and closed"));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		// Job 21
@@ -148,7 +148,7 @@ namespace Levels.Tests
 			Restart(play);
 			GameOverAndRetry(play);
 			Assert.Empty(play.Printed("[NCMB]"));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]

@@ -34,7 +34,7 @@ namespace Levels.Tests
 			Assert.Equal((132.5f, 480f, 358f), (t[1].x, t[1].y, t[2].y));
 			play.Do("wait 4");
 			Assert.Empty(Tickers());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -78,7 +78,7 @@ namespace Levels.Tests
 			play.Do("tap menu_open");
 			var text = GameObject.Find("RetryButton/Text").GetComponent<Text>();
 			Assert.Equal((startOver, font), (text.text, text.font.name));
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		// StringManager's rules

@@ -46,7 +46,7 @@ namespace Levels.Tests
 			Assert.Equal(on == 1, sounds.Contains("[sound] play levelup01") && sounds.Contains("[sound] play select01"));
 			Assert.Equal(on == 0, sounds.Count == 0);
 			Assert.Equal(on == 1, play.Printed("[bgm] play blip_intro").Any());
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		// Job 25
@@ -96,7 +96,7 @@ namespace Levels.Tests
 			var seen = Enumerable.Range(0, 8).Select(_ => { play.Do("wait 0.25"); return icon.sprite?.name; }).Distinct().ToList();
 			Assert.Contains(seen[0], icons);
 			Assert.Equal(icons.GetRange(icons.IndexOf(seen[0]), 4), seen);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 
 		[Fact]
@@ -167,7 +167,7 @@ namespace Levels.Tests
 			Assert.True(effect != null);
 			play.Do("wait 0.5");
 			Assert.True(effect == null);
-			Assert.Equal(0, Host.ExceptionCount);
+			Assert.Equal(0, ExceptionCount);
 		}
 	}
 }

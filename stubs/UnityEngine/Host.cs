@@ -27,9 +27,6 @@ namespace UnityEngine
 
 		public static int ScreenWidth = 720, ScreenHeight = 1280;
 
-		/// <summary>Exceptions thrown by game callbacks (caught, printed, and the frame goes on) since the last Reset.</summary>
-		public static int ExceptionCount;
-
 		public static bool HasQuit { get; private set; }
 
 		internal static event Action Resetting;
@@ -61,7 +58,6 @@ namespace UnityEngine
 			Application.targetFrameRate = -1;
 			QualitySettings.vSyncCount = 1;
 			HasQuit = false;
-			ExceptionCount = 0;
 			Input.Clear();
 			PlayerPrefs.Drop();
 			Resources.Clear();
@@ -151,7 +147,6 @@ namespace UnityEngine
 		/// <summary>As the engine's console shows an exception from a script: the frame loop goes on.</summary>
 		internal static void Report(Exception e)
 		{
-			Host.ExceptionCount++;
 			var lines = (e.StackTrace ?? string.Empty).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToList();
 			string where = lines.FirstOrDefault(l => !l.StartsWith("at System.", StringComparison.Ordinal)) ?? lines.FirstOrDefault();
 			Print("Exception: " + e.GetType().Name + ": " + e.Message + (where == null ? string.Empty : "\n  " + where));

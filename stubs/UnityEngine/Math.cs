@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the value types and maths (Vector2, Vector3, Quaternion, Color, Rect, Bounds, Mathf, Random).
+// Stand-in for the Unity engine: the value types and maths (Vector2, Vector3, Quaternion, Color, Rect, Mathf, Random).
 using System;
 using System.Globalization;
 
@@ -145,13 +145,6 @@ namespace UnityEngine
 		public float x, y, width, height;
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-	}
-
-	public struct Bounds
-	{
-		public Vector3 size;
 	}
 
 	public static class Mathf

@@ -13,15 +13,10 @@ namespace UnityEngine
 		public virtual bool OverlapPoint(Vector2 point) => false;
 	}
 
-	/// <summary>The box fits the object's sprite (0.5 x 0.5 for blank art), else 1 x 1; the world box follows the object's scale.</summary>
+	/// <summary>The box fits the object's sprite (0.5 x 0.5, blank art), else 1 x 1; the world box follows the object's scale.</summary>
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size {
-			get {
-				var sprite = GetComponent<SpriteRenderer>()?.sprite;
-				return sprite ? (Vector2)sprite.bounds.size : Vector2.one;
-			}
-		}
+		Vector2 size => GetComponent<SpriteRenderer>()?.sprite ? new Vector2(0.5f, 0.5f) : Vector2.one;
 
 		public override bool OverlapPoint(Vector2 point)
 		{

@@ -24,14 +24,10 @@ namespace UnityEngine
 
 	public class Texture2D : Texture { }
 
-	/// <summary>Blank art: 50 x 50 pixels at 100 pixels a unit, 0.5 x 0.5 world units.</summary>
+	/// <summary>Blank art: 0.5 x 0.5 world units.</summary>
 	public sealed class Sprite : Object
 	{
 		internal Sprite(string name) { m_Name = name; }
-
-		public float pixelsPerUnit => 100f;
-		public Rect rect => new Rect(0f, 0f, 50f, 50f);
-		public Bounds bounds => new Bounds { size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f) };
 	}
 
 	public sealed class Font : Object

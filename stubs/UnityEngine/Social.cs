@@ -10,14 +10,8 @@ namespace UnityEngine.SocialPlatforms
 		bool authenticated { get; }
 	}
 
-	public interface ISocialPlatform
-	{
-		ILocalUser localUser { get; }
-		void ReportScore(long score, string board, Action<bool> callback);
-	}
-
 	/// <summary>The device's local platform: one local player; reported scores are printed.</summary>
-	public class Local : ISocialPlatform
+	public class Local
 	{
 		sealed class Player : ILocalUser
 		{
@@ -52,7 +46,7 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		public static ISocialPlatform Active { get; set; } = new Local();
+		internal static Local Active = new Local();
 		public static ILocalUser localUser => Active.localUser;
 
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
