@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Area730.Notifications;
 using UnityEngine;
 using Xunit;
 using static Levels.Tests.Play;
