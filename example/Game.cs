@@ -18,6 +18,13 @@ namespace Levels.Example
 		/// <summary>Seconds of frames run after a start, a swipe, a tap or a press, for the game to settle.</summary>
 		public const float StartSeconds = 3f, SwipeSeconds = 1.5f, TapSeconds = 1f;
 
+		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action> {
+			["main"] = Scenes.MainScene, ["adtest"] = Scenes.AdTest, ["debugtest"] = Scenes.DebugTest,
+		};
+
+		/// <summary>Whether Start can load a scene of this name.</summary>
+		public static bool IsScene(string name) => _scenes.ContainsKey(name);
+
 		/// <summary>Starts a fresh process on the data folder: loads the scene and runs its first seconds.</summary>
 		public static void Start(string dataPath, SystemLanguage language = SystemLanguage.English, int seed = 1, string scene = "main")
 		{
@@ -27,13 +34,8 @@ namespace Levels.Example
 			Host.Language = language;
 			Host.Seed(seed);
 			Prefabs.Register();
-			Action build = scene switch {
-				"adtest" => Scenes.AdTest,
-				"debugtest" => Scenes.DebugTest,
-				"main" => Scenes.MainScene,
-				_ => throw new ArgumentException("unknown scene: " + scene),
-			};
-			Host.LoadScene(build);
+			if (!IsScene(scene)) throw new ArgumentException("unknown scene: " + scene);
+			Host.LoadScene(_scenes[scene]);
 			Host.Run(StartSeconds);
 		}
 

@@ -25,7 +25,7 @@ namespace Levels.Example
 						break;
 					case "--scene":
 						scene = args[i + 1];
-						if (scene != "main" && scene != "adtest" && scene != "debugtest") return Usage("unknown scene " + scene);
+						if (!Game.IsScene(scene)) return Usage("unknown scene " + scene);
 						break;
 					default: return Usage("unknown option " + args[i]);
 				}

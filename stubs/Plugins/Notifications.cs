@@ -1,6 +1,5 @@
 // Stand-in for the phone's local notification service (Area730.Notifications): notifications are kept and printed, none is shown.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Area730.Notifications {
@@ -25,21 +24,21 @@ namespace Area730.Notifications {
 	}
 
 	/// <summary>
-	/// The device's local notifications. They belong to the phone, not to the game's process, so they are
+	/// The device's local notifications. They belong to the phone, not to the game's process, so their count is
 	/// kept across Host.Reset (as PlayerPrefs are); CancelAll empties them.
 	/// </summary>
 	public static class DeviceNotifications {
-		static readonly List<NotificationInstance> scheduled = new List<NotificationInstance>();
+		static int scheduled;
 
 		public static void Schedule(NotificationInstance n) {
 			if (n == null) return;
-			scheduled.Add(n);
+			scheduled++;
 			Host.Print("[Notifications] scheduled #" + n.id + " in " + NotificationInstance.FormatDelay(n.delay) + ": " + n.title + " - " + n.body);
 		}
 
 		public static void CancelAll() {
-			Host.Print("[Notifications] cancelled all scheduled notifications (" + scheduled.Count + ")");
-			scheduled.Clear();
+			Host.Print("[Notifications] cancelled all scheduled notifications (" + scheduled + ")");
+			scheduled = 0;
 		}
 	}
 }
