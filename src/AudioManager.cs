@@ -72,8 +72,8 @@ public class AudioManager : MonoBehaviour {
 	List<AudioSource> AudioSources;
 
 	/// <summary>
-	/// BGM and SE clips share one dictionary keyed by clip.name. A BGM and an SE with the same name
-	/// share one entry, and whichever loads first wins.
+	/// BGM and SE clips share one dictionary keyed by the name they were asked for. A BGM and an SE
+	/// with the same name share one entry, and whichever loads first wins.
 	/// </summary>
 	Dictionary<string, AudioClip> AudioClipDict;
 
@@ -188,7 +188,7 @@ public class AudioManager : MonoBehaviour {
 
 			index = 0;
 			foreach( AudioClip clip in AudioClipDict.Values ) {
-				var isPlaying = (CurrentAudioSource != null && CurrentAudioSource.clip == AudioClipDict[clip.name]);
+				var isPlaying = (CurrentAudioSource != null && CurrentAudioSource.clip == clip);
 				if (GUI.Button (new Rect (20, 100+ (index*25), 40, 20), "Play")) {
 					PlayBgm (clip.name);
 				}
@@ -268,6 +268,7 @@ public class AudioManager : MonoBehaviour {
 	public void StopBgm() {
 		// CurrentAudioSource keeps pointing at the fading source until another track starts.
 		if (CurrentAudioSource != null) {
+			stopFadeOut ();
 			fadeOutCoroutine = fadeOut (CurrentAudioSource, TimeToFade, CurrentAudioSource.volume, 0);
 			StartCoroutine (fadeOutCoroutine);
 		}
@@ -393,11 +394,10 @@ public class AudioManager : MonoBehaviour {
 		if ( AudioClipDict.ContainsKey(fileName) ) {
 			return true;
 		}
-		// Loads lazily and caches under clip.name. Later lookups by fileName hit only when
-		// fileName is the bare asset name.
+		// Loads lazily and caches under fileName, so later lookups by the same name hit.
 		var clip = Resources.Load<AudioClip>("Audio/BGM/" + fileName);
 		if (clip != null) {
-			AudioClipDict.Add (clip.name, clip);
+			AudioClipDict.Add (fileName, clip);
 			return true;
 		}
 		return false;
@@ -414,7 +414,7 @@ public class AudioManager : MonoBehaviour {
 		}
 		var clip = Resources.Load<AudioClip>("Audio/SE/" + fileName);
 		if (clip != null) {
-			AudioClipDict.Add (clip.name, clip);
+			AudioClipDict.Add (fileName, clip);
 			return true;
 		}
 		return false;

@@ -34,6 +34,29 @@ namespace Levels.Tests
 			Assert.Equal(new[] { "[bgm] stop blip_intro" }, play.Printed("[bgm] stop"));
 		}
 
+		[Fact]
+		public void StoppingTheMusicTwiceInAFadeLeavesTheNextTrackPlaying()
+		{
+			using var play = Ready();
+			AudioManager.Instance.StopBgm();
+			play.Do("wait 1");
+			AudioManager.Instance.StopBgm();
+			AudioManager.Instance.PlayBgm("blip_breeze");
+			play.Do("wait 4");
+			Assert.Empty(play.Printed("[bgm] stop blip_breeze"));
+			Assert.Equal(1f, AudioManager.Instance.CurrentAudioSource.volume);
+		}
+
+		[Fact]
+		public void ATrackAskedForByAFolderPathPlaysAndIsFoundAgain()
+		{
+			using var play = Ready();
+			AudioManager.Instance.PlayBgm("jingle/blip_win");
+			AudioManager.Instance.StopBgmImmediately();
+			AudioManager.Instance.PlayBgm("jingle/blip_win");
+			Assert.Equal(2, play.Printed("[bgm] play blip_win").Count());
+		}
+
 		[Theory]
 		[InlineData(1)]
 		[InlineData(0)]
