@@ -91,18 +91,21 @@ public class ScoreModel : SingletonMonoBehaviour<ScoreModel> {
   public void setTotalCurrentScore (int total_current_score) {
     total_current_score = Mathf.Min(total_current_score, MAX_VAL);
     total_current_score = Mathf.Max(total_current_score, MIN_VAL);
+    this.total_current_score = total_current_score;
     SaveWrapper.setInt(KeyDefine.TOTAL_CURRENT_SCORE, total_current_score);
     this._scoreNotification();
   }
   public void setTotalAllScore (int total_all_score) {
     total_all_score = Mathf.Min(total_all_score, MAX_VAL);
     total_all_score = Mathf.Max(total_all_score, MIN_VAL);
+    this.total_all_score = total_all_score;
     SaveWrapper.setInt(KeyDefine.TOTAL_ALL_SCORE, total_all_score);
     this._scoreNotification();
   }
   public void setBestScore (int high_score) {
     high_score = Mathf.Min(high_score, MAX_VAL);
     high_score = Mathf.Max(high_score, MIN_VAL);
+    this.high_score = high_score;
     SaveWrapper.setInt(KeyDefine.HIGH_SCORE, high_score);
     NotificationCenter.DefaultCenter.PostNotification(this, "onBestScoreChange");
     this._scoreNotification();

@@ -99,6 +99,31 @@ namespace Levels.Tests
 		}
 
 		[Fact]
+		public void TheTotalsThatAreSetAreWhatTheNextGainAddsTo()
+		{
+			using var play = Playing(() => {
+				SaveWrapper.setInt(KeyDefine.TOTAL_CURRENT_SCORE, 100);
+				SaveWrapper.setInt(KeyDefine.TOTAL_ALL_SCORE, 500);
+			});
+			Common.score.setTotalCurrentScore(0);
+			Common.score.setTotalAllScore(40);
+			Pair(B.Type.BLUE, 2, B.Type.YELLOW, 2);
+			play.Do("swipe 0 0 right");
+
+			Assert.Equal((10, 50), (SaveWrapper.getInt(KeyDefine.TOTAL_CURRENT_SCORE), SaveWrapper.getInt(KeyDefine.TOTAL_ALL_SCORE)));
+		}
+
+		[Fact]
+		public void OpeningAYellowLv1RingsOneCoin()
+		{
+			using var play = Playing();
+			Pair(B.Type.BLUE, 1, B.Type.YELLOW, 1);
+			play.Do("swipe 0 0 right", "wait 1");
+
+			Assert.Equal(new[] { "[sound] play coin01", "[sound] play shaker7" }, play.Printed("[sound]"));
+		}
+
+		[Fact]
 		public void AYellowOfLevelLGivesThreeTimes3Point33ToTheLMinus1()
 		{
 			using var play = new Play();

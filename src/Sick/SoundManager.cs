@@ -98,7 +98,7 @@ namespace Sick {
         public void coin(int level = 1) {
             switch (level) {
                 case 0:
-                case 1: break;
+                case 1: name = string.Empty; break;
                 case 2: name = "coin02"; break;
                 case 3: name = "coin03"; break;
                 case 4: name = "coin04"; break;
