@@ -36,6 +36,21 @@ namespace Levels.Tests
 		}
 
 		[Fact]
+		public void ATickerStillSlidingInMovesUpOnceTheOneAboveLeaves()
+		{
+			using var play = Ready();
+			play.Do("wait 1");
+			Common.ticker.add("1 one");
+			play.Do("wait 2.8");
+			Common.ticker.add("2 two");
+			play.Do("wait 1.5");
+			Assert.Equal(new[] { ("2 two", 132.5f, 480f) }, Tickers());
+			Common.ticker.add("3 three");
+			play.Do("wait 1");
+			Assert.Equal(new[] { ("2 two", 132.5f, 480f), ("3 three", 132.5f, 358f) }, Tickers());
+		}
+
+		[Fact]
 		public void DialogsShowOneAtATimeNewestFirstAndAnswerWithTheLabel()
 		{
 			using var play = Ready();

@@ -42,9 +42,11 @@ public class TickerManager : MonoBehaviour {
   }
 
   private IEnumerator _slideTickers() {
-    if (delete_count <= 0) yield return null;
+    if (delete_count <= 0) yield break;
 
     GameObject[] objs = GameObject.FindGameObjectsWithTag("Ticker");
+    // While a ticker is still sliding in or up it could not move, so the count is kept for a later frame.
+    if (System.Array.Exists(objs, o => o.GetComponent<Ticker>().state == Ticker.STATE.BIGINING || o.GetComponent<Ticker>().state == Ticker.STATE.SLIDING)) yield break;
     foreach (GameObject obj in objs) {
       Ticker ticker = obj.transform.GetComponent<Ticker>();
       ticker.slide();
