@@ -152,11 +152,12 @@ namespace Levels.Tests
 			using var play = new Play();
 			string url = "https://api.example/levels/config.php", json = null, offline = "not called", texture = null;
 			Tack.NetworkService.Instance.downloadJson(url, node => json = node.ToString());
-			Tack.NetworkService.Instance.downloadJson("https://offline.example/x.json", node => offline = node?.ToString());
+			Tack.NetworkService.Instance.downloadJson("https://offline.example/x.json", node => offline = "called");
 			Tack.NetworkService.Instance.downloadTexture(url, t => texture = t.name);
+			Tack.NetworkService.Instance.downloadTexture("https://offline.example/x.png", t => offline = "called");
 			play.Do("wait 0.5");
 			Assert.Contains("\"dialog_url\":\"https://levels.example/download/android\"", json);
-			Assert.Equal((null, "config.php"), (offline, texture));
+			Assert.Equal(("not called", "config.php"), (offline, texture));
 		}
 
 		[Fact]

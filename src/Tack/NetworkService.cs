@@ -13,8 +13,8 @@ namespace Tack{
 		
 		public void downloadJson(string url, System.Action<SimpleJSON.JSONNode> callback){
 			StartCoroutine( _call (url,(WWW www)=>{
-				// A null result means timeout, and then the caller's callback is never invoked.
-				if( www != null ){
+				// A null result means timeout; then, as on a failed request, the caller's callback is never invoked.
+				if( www != null && string.IsNullOrEmpty(www.error) ){
 					JSONNode node = SimpleJSON.JSONNode.Parse(www.text);
 					callback( node );
 				}
@@ -23,7 +23,7 @@ namespace Tack{
 		
 		public void downloadTexture(string url, System.Action<Texture> callback){
 			StartCoroutine( _call (url,(WWW www)=>{
-				if( www != null ){
+				if( www != null && string.IsNullOrEmpty(www.error) ){
 					callback( www.texture );
 				}
 			}));
@@ -53,6 +53,7 @@ namespace Tack{
 			}else{
 				callback( null );
 			}
+			www.Dispose();
 		}
 		
 		
