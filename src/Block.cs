@@ -220,7 +220,7 @@ public class Block : MonoBehaviour {
 		bc.animator.open(gameObject, old_level);
 
 		bc.leveler.updateMaxLevel (BlockLeveler.LevelType.GET, old_level);
-		if (common.record.updateMaxLevelRecord (KeyDefine.HIGH_GET_LEVEL, old_level) && bc.manager.isUpdateTickerShowable(fromBlockClass.info.level)) {
+		if (common.record.updateMaxLevelRecord (KeyDefine.HIGH_GET_LEVEL, old_level) && bc.manager.isUpdateTickerShowable(old_level)) {
 			FindObjectOfType<TickerManager>().add (StringManager.Instance.get ("TICKER_MAX_GET_UPDATE", old_level.ToString ()));
 		}
 

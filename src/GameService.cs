@@ -145,9 +145,10 @@ public class GameService : SingletonMonoBehaviour<GameService> {
 
   private void _versionCheck() {
     // Any mismatch between the bundle version and the stored current version clears the review
-    // flag.
+    // flag once; the stored version then follows the bundle.
     if(Define.BUNDLE_VERSION != SaveWrapper.getString(KeyDefine.CURRENT_VERSION)) {
       SaveWrapper.setBool(KeyDefine.REVIEW_DONE, false);
+      SaveWrapper.setString(KeyDefine.CURRENT_VERSION, Define.BUNDLE_VERSION);
     }
   }
 

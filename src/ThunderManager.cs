@@ -43,6 +43,7 @@ public class ThunderManager : MonoBehaviour {
     GameObject obj = GameObject.Find("BlockList");
     Transform[] transform_list = obj.transform.GetComponentsInChildren<Transform>();
     foreach (Transform child in transform_list) {
+      if (child.parent != obj.transform) continue;
       int rand = Random.Range(0,obj.transform.childCount);
       child.SetSiblingIndex(rand);
     }

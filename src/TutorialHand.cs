@@ -14,6 +14,8 @@ public class TutorialHand : MonoBehaviour {
         , RIGHT_DOWN
     }
 
+    Sequence sequence;
+
     public void set(POSITION from_pos, POSITION to_pos, bool is_horizontal = true, bool is_flip = false)
     {
         transform.position = _convertPosToVec(from_pos, is_horizontal);
@@ -39,7 +41,7 @@ public class TutorialHand : MonoBehaviour {
     {
         // Loops forever: fade in 0.3 s, slide 1 s, fade out 0.3 s, pause 0.5 s, which is 2.1 s per
         // cycle. Each loop rewinds to the start position.
-        var sequence = DOTween.Sequence().SetLoops(-1);
+        sequence = DOTween.Sequence().SetLoops(-1);
         sequence.Append(transform.GetComponent<SpriteRenderer>().DOFade(1f, 0.3f));
         sequence.Append(transform.DOLocalMove(to_vec, 1f).SetEase(Ease.Linear));
         sequence.Append(transform.GetComponent<SpriteRenderer>().DOFade(0f, 0.3f));
@@ -48,6 +50,7 @@ public class TutorialHand : MonoBehaviour {
 
     public void delete()
     {
+        sequence.Kill();
         transform.GetComponent<SpriteRenderer>().DOFade(0f, 0.3f).OnComplete(() =>
         {
             Destroy(gameObject);

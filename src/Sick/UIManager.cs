@@ -147,8 +147,9 @@ namespace Sick{
 						GameService.is_purchase_mode = true;
 						common.row.createRowsFromMaster("purchase");
 						onButtonClick("menu_open");
-						// This repeats the item_open move without setting is_item_open, so a later
-						// windowCloser call closes the menu rather than this shop view.
+						// This repeats the item_open move and marks the shop open, so the back key
+						// closes this shop view and brings the stuck dialog back.
+						is_item_open = true;
 						common.ui.itemListCanvasView.DOAnchorPos(new Vector3(0,0,0), 0f).SetEase(Ease.InOutExpo);
 					}
 					break;

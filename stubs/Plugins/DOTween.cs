@@ -245,6 +245,12 @@ namespace DG.Tweening {
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 
+	/// <summary>Controls on a tween once it is made.</summary>
+	public static class TweenExtensions {
+		/// <summary>Stops the tween where it is; it never plays or completes again.</summary>
+		public static void Kill(this Tween t) { t.killed = true; TweenRunner.Remove(t); }
+	}
+
 	/// <summary>The DO... shortcuts on the engine's components.</summary>
 	public static class ShortcutExtensions {
 		// Values are interpolated unclamped (LerpUnclamped): the Back eases overshoot.
