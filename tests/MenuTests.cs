@@ -30,7 +30,7 @@ namespace Levels.Tests
 		}
 	}
 
-	/// <summary>Jobs 11 (menu), 12 (item lists) and 13 (stone shop).</summary>
+	/// <summary>The menu, the item lists and the stone shop.</summary>
 	public class MenuTests : PhoneTests
 	{
 		/// <summary>The item list's rows: name text and icon sprite.</summary>
@@ -38,7 +38,7 @@ namespace Levels.Tests
 			GameObject.Find("Canvases/ItemListCanvas/View/ScrollView/List").transform.Cast<Transform>()
 				.Select(t => (t.Find("Name").GetComponent<Text>().text, t.Find("Icon").GetComponent<Image>().sprite?.name)).ToList();
 
-		// Job 11
+		// The menu
 		[Fact]
 		public void MenuOpensLowersTheMusicAndTheBackKeyClosesIt()
 		{
@@ -133,7 +133,7 @@ namespace Levels.Tests
 			Assert.Contains("Panel/Text: RestorePurchases FAIL. Not supported on this platform.", play.Screen());
 		}
 
-		// Job 12
+		// The item lists
 		[Fact]
 		public void RecordsTabFillsInTheSavedScoresAndLevels()
 		{
@@ -179,7 +179,7 @@ namespace Levels.Tests
 			Assert.Equal(opens ? new[] { "OpenURL: https://levels.example/privacy" } : new string[0], play.Printed("OpenURL"));
 		}
 
-		// Job 13
+		// The stone shop
 		[Fact]
 		public void ShopListsTheProductsAndAnUnpaidPurchaseIsCancelled()
 		{

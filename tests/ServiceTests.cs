@@ -8,7 +8,7 @@ using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
-	/// <summary>Jobs 18 to 23: the notice and config servers, ads, notifications, analytics, share and mail.</summary>
+	/// <summary>The notice and config servers, ads, notifications, analytics, share and mail.</summary>
 	public class ServiceTests : PhoneTests
 	{
 		const string Notice = "server_notice_id_welcome-1", AdgSetUp = "[ADG] interstitial YOUR_ADG_INTERSTITIAL_ANDROID_ID_other set up",
@@ -30,7 +30,7 @@ namespace Levels.Tests
 			try { run(); } finally { Host.ServersFolder = null; Directory.Delete(dir, true); }
 		}
 
-		// Job 18
+		// The notice server
 		[Theory]
 		[InlineData("Read more", true)]
 		[InlineData("Close", false)]
@@ -61,7 +61,7 @@ namespace Levels.Tests
 			Assert.Equal(new[] { true, true, false }, shown);
 		}, ("ssl.notice-server.example/levels/config.json", "{\"id\":\"twice\",\"show_count\":2,\"title\":\"Twice\",\"ok_button\":\"OK\",\"cancel_button\":\"Close\"}"));
 
-		// Job 19
+		// The config server
 		[Fact]
 		public void ConfigIsFetchedAtStartSavedAndSetsUpTheAds()
 		{
@@ -109,7 +109,7 @@ namespace Levels.Tests
 			Assert.Single(play.Printed(logged));
 		}
 
-		// Job 20
+		// Ads
 		[Theory]
 		[InlineData(SystemLanguage.English, false)]
 		[InlineData(SystemLanguage.Japanese, true)]
@@ -136,7 +136,7 @@ namespace Levels.Tests
 			Assert.Equal(0, ExceptionCount);
 		}
 
-		// Job 21
+		// Push registration and local notifications
 		[Fact]
 		public void PushRegistrationRunsAfterGameOversUntilItSucceeds()
 		{
@@ -163,7 +163,7 @@ namespace Levels.Tests
 			Assert.Equal("[Notifications] cancelled all scheduled notifications (1)", play.Printed("[Notifications]").Last());
 		}
 
-		// Job 22
+		// Analytics
 		[Fact]
 		public void BootScreenViewIsSentOnceAndEventsOnCall()
 		{
@@ -177,7 +177,7 @@ namespace Levels.Tests
 			Assert.StartsWith("[Analytics] event share", sent[1]);
 		}
 
-		// Job 23
+		// Share and mail
 		[Fact]
 		public void ShareSendsAScreenshotAndTheScoreWithRankLinkAndHashtag()
 		{

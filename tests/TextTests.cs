@@ -7,7 +7,7 @@ using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
-	/// <summary>Jobs 16 (tickers and dialogs) and 24 (languages); the rules of StringManager.</summary>
+	/// <summary>Tickers, dialogs and languages; the rules of StringManager.</summary>
 	public class TextTests : PhoneTests
 	{
 		/// <summary>The tickers on screen: text and position.</summary>
@@ -15,7 +15,7 @@ namespace Levels.Tests
 			GameObject.FindGameObjectsWithTag("Ticker").Select(t => (t.transform.Find("Panel/Text").GetComponent<Text>().text,
 				((RectTransform)t.transform).anchoredPosition.x, ((RectTransform)t.transform).anchoredPosition.y)).OrderBy(t => t.Item1).ToList();
 
-		// Job 16
+		// Tickers and dialogs
 		[Fact]
 		public void AtMostTwoTickersSlideInMoveUpAndSlideOutAndMoreAreRefused()
 		{
@@ -75,7 +75,7 @@ namespace Levels.Tests
 			Assert.DoesNotContain("DialogView", play.Screen());
 		}
 
-		// Job 24
+		// Languages
 		[Theory]
 		[InlineData(SystemLanguage.Japanese, "最初からやり直す", "ja")]
 		[InlineData(SystemLanguage.English, "Start over", "en")]

@@ -9,10 +9,10 @@ using static Levels.Tests.Play;
 
 namespace Levels.Tests
 {
-	/// <summary>Jobs 17 (music and sound), 25 (debug tools) and 26 (utilities for callers).</summary>
+	/// <summary>Music and sound, the debug tools and the utilities for callers.</summary>
 	public class UtilityTests : PhoneTests
 	{
-		// Job 17
+		// Music and sound
 		[Theory]
 		[InlineData(5, "blip_breeze")]
 		[InlineData(25, "blip_intro")]
@@ -72,7 +72,7 @@ namespace Levels.Tests
 			Assert.Equal(0, ExceptionCount);
 		}
 
-		// Job 25
+		// Debug tools
 		[Fact]
 		public void DebugRowsAreRemovedOutsideDebugMode()
 		{
@@ -133,7 +133,7 @@ namespace Levels.Tests
 			Assert.Equal(0f, hand.GetComponent<SpriteRenderer>().color.a);
 		}
 
-		// Job 26
+		// Utilities for callers
 		[Fact]
 		public void TimeManagerCountsSecondsSinceTheSavedDate()
 		{
