@@ -13,7 +13,7 @@ public class Block : MonoBehaviour {
 	private CommonClasses common;
 	private BlockClasses bc;
 	SpriteRenderer spriteRenderer;
-	Rigidbody2D ridid;
+	Rigidbody2D rigid;
 	GameObject icon;
 
 	/***
@@ -43,7 +43,7 @@ public class Block : MonoBehaviour {
 		common = GameObject.Find("CommonClasses").transform.GetComponent<CommonClasses>();
 		bc = GameObject.Find("BlockClasses").transform.GetComponent<BlockClasses>();
 		spriteRenderer = GetComponent<SpriteRenderer>();
-		ridid = transform.GetComponent<Rigidbody2D> ();
+		rigid = transform.GetComponent<Rigidbody2D> ();
 		icon = transform.FindChild("Icon").gameObject;
 
 		StartCoroutine( attachBoxCollider2D());
@@ -309,7 +309,7 @@ public class Block : MonoBehaviour {
 
 	// 落下アニメーション
 	public void fallout () {
-		ridid.gravityScale = 5f;
+		rigid.gravityScale = 5f;
 	}
 
 // ここからNotification系の処理

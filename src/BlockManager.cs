@@ -233,8 +233,7 @@ public class BlockManager : MonoBehaviour {
 		int iLevel = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt(level);
 
 		int panel_type = 0;
-		int product = iLevel;
-		switch(product) {
+		switch(iLevel) {
 		case 5:
 			panel_type = 1;
 			common.unlock.exec(Sick.UnlockManager.TYPE.THUNDER, panel_type);

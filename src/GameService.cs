@@ -398,8 +398,8 @@ public class GameService : SingletonMonoBehaviour<GameService> {
 
     //全盛りで地割れ撃つか
     GameUtil.Instance.wait(2f, () => {
-        int gameoverCount = SaveWrapper.getInt(KeyDefine.THUNDER_UNLOCK_LEVEL, 0);
-        if(gameoverCount == 0) {
+        int thunderUnlockLevel = SaveWrapper.getInt(KeyDefine.THUNDER_UNLOCK_LEVEL, 0);
+        if(thunderUnlockLevel == 0) {
           common.tuto.deleteMessages();
           gameOver();
           return;

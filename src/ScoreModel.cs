@@ -58,10 +58,10 @@ public class ScoreModel : SingletonMonoBehaviour<ScoreModel> {
   /// 33 (33.27). Level 1 and below always give 3.
   /// </summary>
   public int calcGainScore(int level) {
-    float log_2_3 = 3.33f;
+    float gain_rate = 3.33f;
     float gain = 3f;
     for (int i = 1; i < level; i++) {
-      gain *= log_2_3;
+      gain *= gain_rate;
     }
     return Mathf.RoundToInt(gain);
   }

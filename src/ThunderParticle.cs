@@ -6,7 +6,7 @@ using DG.Tweening;
 /// </summary>
 public class ThunderParticle : YellowParticle {
 
-  protected Vector3 scoreVec3;
+  protected Vector3 stonePos;
   protected Vector3 startPos;
   protected Vector3 spreadPos;
 
@@ -15,7 +15,7 @@ public class ThunderParticle : YellowParticle {
   /// spawned.
   /// </summary>
   void Awake() {
-    this.scoreVec3 = GameObject.Find("EndPositions/StonePosition").transform.position;
+    this.stonePos = GameObject.Find("EndPositions/StonePosition").transform.position;
     this.startPos = this.transform.position;
     this._spread();
   }
@@ -40,10 +40,10 @@ public class ThunderParticle : YellowParticle {
     float xDelta = 0.1f;
 
     //xは±Delta、yは0のランダムな位置に、という制約
-    var xRand = Random.Range(scoreVec3.x - xDelta, scoreVec3.x + xDelta);
+    var xRand = Random.Range(stonePos.x - xDelta, stonePos.x + xDelta);
 
     // z is forced to 0. Only x is randomised around the target.
-    this.transform.DOMove(new Vector3(xRand, scoreVec3.y, 0), 0.5f).SetEase(Ease.InExpo).SetDelay(0.2f).OnComplete(this._fade);
+    this.transform.DOMove(new Vector3(xRand, stonePos.y, 0), 0.5f).SetEase(Ease.InExpo).SetDelay(0.2f).OnComplete(this._fade);
   }
 
   protected void _fade() {

@@ -158,17 +158,17 @@ namespace Sick {
             }
             _play();
         }
-        private static Dictionary<string, int> iq;
+        private static Dictionary<string, int> buttonSoundIndex;
 
   public void button(string button_name) {
-        if(iq == null)
-            iq = new Dictionary<string, int>(5) { { "retry", 0 }, { "sound_on", 0 }, { "menu_open", 0 }, { "share", 0 }, { "menu_close", 1 } };
+        if(buttonSoundIndex == null)
+            buttonSoundIndex = new Dictionary<string, int>(5) { { "retry", 0 }, { "sound_on", 0 }, { "menu_open", 0 }, { "share", 0 }, { "menu_close", 1 } };
 
         name = string.Empty;
-        int iq2;
-        if (button_name != null && iq.TryGetValue(button_name, out iq2))
+        int sound_index;
+        if (button_name != null && buttonSoundIndex.TryGetValue(button_name, out sound_index))
         {
-            switch (iq2)
+            switch (sound_index)
             {
                 case 0:
                     name = "select01";

@@ -117,10 +117,10 @@ namespace Sick {
             this.common.sound.rare();
 
             string stoneStr = StringManager.Instance.get("WORD_STONE");
-            string deliciousStr = StringManager.Instance.get("TICKER_RARE_DEFEAT01");
-            deliciousStr += "\n" + StringManager.Instance.get("TICKER_RARE_DEFEAT02", new string[]{stoneStr, value.ToString()});
+            string tickerStr = StringManager.Instance.get("TICKER_RARE_DEFEAT01");
+            tickerStr += "\n" + StringManager.Instance.get("TICKER_RARE_DEFEAT02", new string[]{stoneStr, value.ToString()});
 
-            this.common.ticker.add(deliciousStr);//テロップ
+            this.common.ticker.add(tickerStr);//テロップ
 
             // Stones are added before the particles start; the particles do not change the count.
             this.common.stone.gain(value);

@@ -601,11 +601,11 @@ namespace Sick{
 		public void thunderDialog(){
 			int			last_thunder_count	= SaveWrapper.getInt (KeyDefine.LAST_THUNDER_COUNT);
 			int			need_stone_count	= bc.thunder.getNeedStoneCount (last_thunder_count);
-			string		use_stone			= StringManager.Instance.get ("WORD_THUNDER");
+			string		thunder				= StringManager.Instance.get ("WORD_THUNDER");
 			string		stone				= StringManager.Instance.get ("WORD_STONE");
 			string		use_button_name		= string.Empty;
 			string		thunder_count		= bc.thunder.TARGET_MAX_NUM.ToString();
-			string		message				= StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[]{use_stone, thunder_count}) + "\n\n";
+			string		message				= StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[]{thunder, thunder_count}) + "\n\n";
 			string		buy_message			= StringManager.Instance.get("WORD_BUY", StringManager.Instance.get ("WORD_STONE"));
 			string		video_button_name	= StringManager.Instance.get ("USE_THUNDER_VIDEO_BUTTON");
 			int			cancel_index		= 1;
@@ -617,7 +617,7 @@ namespace Sick{
 				message			+= "\n";
 				use_button_name	= StringManager.Instance.get("USE_THUNDER_EXEC_BUTTON");
 			}else{
-				message			+= StringManager.Instance.get("USE_THUNDER_MESSAGE01_NG", new string[]{use_stone, stone, need_stone_count.ToString ()});
+				message			+= StringManager.Instance.get("USE_THUNDER_MESSAGE01_NG", new string[]{thunder, stone, need_stone_count.ToString ()});
 				use_button_name	= buy_message;
 			}
 

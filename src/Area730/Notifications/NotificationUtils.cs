@@ -11,9 +11,7 @@ namespace Area730.Notifications
 		private static string GetHex(int num)
 		{
 			string hexStr = "0123456789ABCDEF";
-			string fromBase15_1_0 = string.Empty + hexStr[num];
-
-			return fromBase15_1_0;
+			return string.Empty + hexStr[num];
 		}
 
 		/// <summary>
