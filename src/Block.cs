@@ -92,7 +92,7 @@ public class Block : MonoBehaviour {
 	/// </summary>
 	IEnumerator attachBoxCollider2D () {
 		yield return new WaitForSeconds(0.3f);
-		BoxCollider2D boxCollider2D = gameObject.AddComponent<BoxCollider2D>() as BoxCollider2D;
+		BoxCollider2D boxCollider2D = gameObject.AddComponent<BoxCollider2D>();
 		boxCollider2D.isTrigger = true;
 	}
 

@@ -230,7 +230,7 @@ public class BlockManager : MonoBehaviour {
 		// The level arrives as a string and is converted to an int; only 5 and 6 trigger an
 		// unlock, other levels are ignored.
 		var level = (string)note.data["level"];
-		int iLevel = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt(level);
+		int iLevel = GameUtil.Instance.convertStrToInt(level);
 
 		int panel_type = 0;
 		switch(iLevel) {

@@ -166,7 +166,7 @@ public class MissionManager : MonoBehaviour {
 		object level = note.data[ "level" ];
 
 		//strでアクセス
-		int val = (int)Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt( (string)level );
+		int val = GameUtil.Instance.convertStrToInt( (string)level );
 		_refreshCompleteStatus( "make_blue", val );
 
 	}
@@ -176,7 +176,7 @@ public class MissionManager : MonoBehaviour {
 		object level = note.data[ "level" ];
 
 		//strでアクセス
-		int val = (int)Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt( (string)level );
+		int val = GameUtil.Instance.convertStrToInt( (string)level );
 		_refreshCompleteStatus( "defeat_red", val );
 
 	}
@@ -186,7 +186,7 @@ public class MissionManager : MonoBehaviour {
 		object level = note.data[ "level" ];
 
 		//strでアクセス
-		int val = (int)Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt( (string)level );
+		int val = GameUtil.Instance.convertStrToInt( (string)level );
 		_refreshCompleteStatus( "get_yellow", val );
 
 	}

@@ -71,12 +71,8 @@ public class StringManager : MonoBehaviour {
 	/// </summary>
 	private string _getStrByLang( StringMaster stringMaster )
 	{
-		string lang = null;
-
-		lang = _lang;
-
-		if (lang != null) {
-			switch (lang) {
+		if (_lang != null) {
+			switch (_lang) {
 			case "ja":
 				{
 					// Japanese: Japan

@@ -64,7 +64,6 @@ public class ThunderManager : MonoBehaviour {
   /// </summary>
   public IEnumerator exec() {
 
-    int thunder_count = SaveWrapper.getInt(KeyDefine.LAST_THUNDER_COUNT);
     SaveWrapper.decrementInt(KeyDefine.LAST_THUNDER_COUNT);
     yield return StartCoroutine(common.ui.changeCameraColor(Pallete.GRAY, 1.0f));
     common.music.changeVolume(0.5f);

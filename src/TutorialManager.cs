@@ -445,7 +445,7 @@ public class TutorialManager : MonoBehaviour
 		// Every child with a matching id is changed, not just the first. If no child matches,
 		// nothing happens.
 		foreach (Transform n in blockList.transform) {
-			Block s	= ( Block ) n.GetComponent<Block>();
+			Block s	= n.GetComponent<Block>();
 			if (id == s.info.id) {
 				s.info.is_touchable = is_touchable;
 			}
@@ -706,7 +706,7 @@ public class TutorialManager : MonoBehaviour
 			var level = note.data ["level"];
 			// The level arrives as a string in the notification data and is converted before the
 			// switch. Levels not listed complete no goal.
-			int n = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt((string)level);
+			int n = GameUtil.Instance.convertStrToInt((string)level);
 			switch (n) {
 			// A blue block reaching level 3 completes goal 2. Goals 4 and 5 follow at levels 4 and
 			// 5.
@@ -730,7 +730,7 @@ public class TutorialManager : MonoBehaviour
 	{
 		if (this.isOJT ()) {
 			var level = note.data ["level"];
-			int n = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt((string)level);
+			int n = GameUtil.Instance.convertStrToInt((string)level);
 			switch (n) {
 			case 2:					// 「青」2個分で成長  
 				this.completeAchivement (1);
@@ -747,7 +747,7 @@ public class TutorialManager : MonoBehaviour
 	{
 		if (this.isOJT ()) {
 			var level = note.data ["level"];
-			int n = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt((string)level);
+			int n = GameUtil.Instance.convertStrToInt((string)level);
 			switch (n) {
 			// A score taken from a level 3 yellow completes goal 3, and level 4 completes goal 8.
 			case 3:					// 「黄」2個分で得点獲得 
@@ -765,7 +765,7 @@ public class TutorialManager : MonoBehaviour
 	{
 		if (this.isOJT ()) {
 			var level = note.data ["level"];
-			int n = Tack.SingletonMonoBehaviour<GameUtil>.Instance.convertStrToInt((string)level);
+			int n = GameUtil.Instance.convertStrToInt((string)level);
 			switch (n) {
 			// Only a level 5 red counts, and it completes goal 6.
 			case 5:					// 「赤」を倒す 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 namespace Sick {
     /// <summary>
@@ -21,9 +20,6 @@ namespace Sick {
             public string message;
             public int level = 1;
             public string sound = "Item5A";
-        }
-
-        public UnlockManager() {
         }
 
         private void Awake()
@@ -67,16 +63,16 @@ namespace Sick {
         {
             int dialog_show = SaveWrapper.getInt(KeyDefine.THUNDER_UNLOCK_LEVEL, 0);
             if (new_unlock_level > dialog_show) {
-                string word_thunder = StringManager.Instance.get("WORD_THUNDER", (string)null);
-                string word_stone = StringManager.Instance.get("WORD_STONE", (string)null);
+                string word_thunder = StringManager.Instance.get("WORD_THUNDER");
+                string word_stone = StringManager.Instance.get("WORD_STONE");
                 // Saved before the dialog is queued, so a second call with the same level during
                 // the 1.5-second wait shows no second dialog.
                 SaveWrapper.setInt(KeyDefine.THUNDER_UNLOCK_LEVEL, new_unlock_level);
                 DialogManager.Param param = DialogManager.createParam();
                 param.title = StringManager.Instance.get("DIALOG_UNLOCK_TITLE01", word_thunder);
-                param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE01", word_thunder) + "\n\n" + StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE02", (string)null);
+                param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE01", word_thunder) + "\n\n" + StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE02");
                 string about_button = word_thunder + "?";
-                param.buttonNames = new string[2]
+                param.buttonNames = new string[]
                 {
                     about_button,
                     DialogManager.OK
@@ -84,28 +80,27 @@ namespace Sick {
                 // Only the about button opens the follow-up dialog; OK just closes. The first
                 // dialog has already been added before this runs, so reassigning the shared param
                 // here does not change it.
-                param.callback = (Action<string>) (s2 =>
+                param.callback = button_name =>
                 {
-                    if (!(s2 == about_button))
+                    if (button_name != about_button)
                     return;
                     param = DialogManager.createParam();
                     param.title = about_button;
                     // Read when the button is pressed, so the current thunder target limit is
                     // shown.
-                    string s = this.bc.thunder.TARGET_MAX_NUM.ToString();
-                    param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE03", word_stone) + "\n\n" + StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[] { word_stone, s });
-                    param.buttonNames = new string[1]
+                    param.message = StringManager.Instance.get("DIALOG_UNLOCK_THUNDER_MESSAGE03", word_stone) + "\n\n" + StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[] { word_stone, this.bc.thunder.TARGET_MAX_NUM.ToString() });
+                    param.buttonNames = new string[]
                     {
                         DialogManager.OK
                     };
                     UnityEngine.Object.FindObjectOfType<DialogManager>().add(param);
-                });
+                };
 
-                Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(1.5f, (Action)(() =>
+                GameUtil.Instance.wait(1.5f, () =>
                 {
                     this.common.sound.play("Item5A");
                     UnityEngine.Object.FindObjectOfType<DialogManager>().add(param);
-                }));
+                });
             }
         }
         /// <summary>
@@ -113,18 +108,18 @@ namespace Sick {
         /// key is filled in with the secret panel word.
         /// </summary>
         private void _rareDialog(UnlockManager.DialogParams data) {
-            Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(1.5f, (Action)(() =>
+            GameUtil.Instance.wait(1.5f, () =>
             {
                 this.common.sound.play(data.sound);
                 DialogManager.Param param = DialogManager.createParam();
-                param.title = StringManager.Instance.get(data.title, StringManager.Instance.get("WORD_SECRET_PANEL", (string)null));
-                param.message = StringManager.Instance.get(data.message, (string)null);
-                param.buttonNames = new string[1]
+                param.title = StringManager.Instance.get(data.title, StringManager.Instance.get("WORD_SECRET_PANEL"));
+                param.message = StringManager.Instance.get(data.message);
+                param.buttonNames = new string[]
                 {
           DialogManager.OK
                 };
                 UnityEngine.Object.FindObjectOfType<DialogManager>().add(param);
-            }));
+            });
         }
     }
 }
