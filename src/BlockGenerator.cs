@@ -344,7 +344,7 @@ public class BlockGenerator : MonoBehaviour {
 				row = tmp_row++;
 				// Five rows per column are filled before moving to the next column: cursor (0,4)
 				// is followed by (1,0).
-				if (tmp_row == 5) {
+				if (tmp_row == bc.manager.MAX_ROW) {
 					tmp_col++;
 					tmp_row = 0;
 				}

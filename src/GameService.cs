@@ -530,7 +530,7 @@ public class GameService : SingletonMonoBehaviour<GameService> {
       p.message = res.message;
       p.buttonNames = new string[] { res.ok_button, res.cancel_button };
       // Index 1 is cancel_button. Only the ok button opens res.url.
-      p.cancel_index = 1;
+      p.cancel_index = DialogManager.CANCEL_INDEX;
       p.callback = delegate(string btn_title) {
         if(btn_title == res.ok_button) {
           Application.OpenURL(res.url);

@@ -49,7 +49,7 @@ namespace Sick{
 			    	param = DialogManager.createParam();
 			    	param.title = StringManager.Instance.get("WORD_STONE?");
 			    	param.message = StringManager.Instance.get("ADVICE_MESSAGE_THUNDER", StringManager.Instance.get("WORD_THUNDER"));
-			        param.cancel_index = 1;
+			        param.cancel_index = DialogManager.CANCEL_INDEX;
 			        param.buttonNames = new string[]{DialogManager.OK};
 
 			        UnityEngine.Object.FindObjectOfType<DialogManager> ().add (param);
@@ -235,7 +235,7 @@ namespace Sick{
 		private void _openURL(string url) {
 			DialogManager.Param param = DialogManager.createParam();
 	    	param.title = StringManager.Instance.get("DIALOG_OPEN_URL_TITLE");
-	        param.cancel_index = 1;
+	        param.cancel_index = DialogManager.CANCEL_INDEX;
 	        param.buttonNames = new string[]{DialogManager.OK, DialogManager.CANCEL};
 	        param.callback = (string s) => {
 	            switch (s) {

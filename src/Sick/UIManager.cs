@@ -184,7 +184,7 @@ namespace Sick{
 						SaveWrapper.setBool (KeyDefine.REVIEW_DONE, true);
 						DialogManager.Param param2	= DialogManager.createParam ();
 						param2.message				= StringManager.Instance.get("MESSAGE_REVIEW_FINISH");
-	        			param2.cancel_index			= 1;
+	        			param2.cancel_index			= DialogManager.CANCEL_INDEX;
 		        		param2.buttonNames			= new string[]{DialogManager.OK};
 						GameObject.FindObjectOfType<DialogManager>().add(param2);
 					});
@@ -280,7 +280,7 @@ namespace Sick{
 			DialogManager.Param param	= DialogManager.createParam ();
 			param.title					= StringManager.Instance.get("DIALOG_PLAY_STOP_TITLE");
 			param.message				= StringManager.Instance.get("DIALOG_PLAY_STOP_MESSAGE");
-			param.cancel_index			= 1;
+			param.cancel_index			= DialogManager.CANCEL_INDEX;
 			param.buttonNames			= new string[]{DialogManager.OK, DialogManager.CANCEL};
 			// Any answer other than "OK", including the cancel button, returns the game to
 			// PLAYING.
@@ -312,7 +312,7 @@ namespace Sick{
                 case "adshow":
                     param                       = DialogManager.createParam();
                     param.title                 = "debug";
-                    param.cancel_index          = 1;
+                    param.cancel_index          = DialogManager.CANCEL_INDEX;
                     param.buttonNames           = new string[]{"show", "hide"};
                     param.callback              += (string s) => {
                         switch (s) {
@@ -331,7 +331,7 @@ namespace Sick{
                 case "adtype":
                     param                       = DialogManager.createParam();
                     param.title                 = "debug";
-                    param.cancel_index          = 1;
+                    param.cancel_index          = DialogManager.CANCEL_INDEX;
                     param.buttonNames           = new string[]{"nend", "adg"};
                     param.callback              += (string s) => {
                         switch (s) {
@@ -361,7 +361,7 @@ namespace Sick{
 			DialogManager.Param param	= DialogManager.createParam ();
 			param.title					= StringManager.Instance.get("DIALOG_PLAY_STOP_TITLE");
 			param.message				= StringManager.Instance.get("DIALOG_PLAY_STOP_MESSAGE");
-			param.cancel_index			= 1;
+			param.cancel_index			= DialogManager.CANCEL_INDEX;
 			param.buttonNames			= new string[]{DialogManager.OK, DialogManager.CANCEL};
 			param.callback				+= (string s) => {
 				switch (s){
@@ -385,7 +385,7 @@ namespace Sick{
 			DialogManager.Param param		= DialogManager.createParam();
 			param.title						= StringManager.Instance.get("DIALOG_PLAY_INTERRUPTION_TITLE");
 			param.message					= StringManager.Instance.get("DIALOG_PLAY_INTERRUPTION_MESSAGE");
-			param.cancel_index				= 1;
+			param.cancel_index				= DialogManager.CANCEL_INDEX;
 			param.buttonNames				= new string[]{DialogManager.OK, DialogManager.CANCEL};
 			param.callback					+= (string s) => {
 				switch (s){
@@ -608,7 +608,7 @@ namespace Sick{
 			string		message				= StringManager.Instance.get("USE_THUNDER_MESSAGE01", new string[]{thunder, thunder_count}) + "\n\n";
 			string		buy_message			= StringManager.Instance.get("WORD_BUY", StringManager.Instance.get ("WORD_STONE"));
 			string		video_button_name	= StringManager.Instance.get ("USE_THUNDER_VIDEO_BUTTON");
-			int			cancel_index		= 1;
+			int			cancel_index		= DialogManager.CANCEL_INDEX;
 
 			if (common.stone.have_count >= need_stone_count){
 				message			+= StringManager.Instance.get("USE_THUNDER_REMAIN", last_thunder_count.ToString());
@@ -622,14 +622,15 @@ namespace Sick{
 			}
 
 			string[]	buttons;
-			// The video button is offered only when the saved count is exactly 3. The cancel index
-			// moves with it so Give up stays the cancel choice.
-			if (last_thunder_count == 3){
+			// The video button is offered only while the saved count is still USABLE_MAX_NUM, that is
+			// before the first thunder of the game. The cancel index moves with it so Give up stays
+			// the cancel choice.
+			if (last_thunder_count == bc.thunder.USABLE_MAX_NUM){
 				buttons			= new string[]{use_button_name, video_button_name, StringManager.Instance.get ("WORD_GIVEUP")};
 				cancel_index	= 2;
 			}else{
 				buttons			= new string[]{use_button_name, StringManager.Instance.get ("WORD_GIVEUP")};
-				cancel_index	= 1;
+				cancel_index	= DialogManager.CANCEL_INDEX;
 			}
 
 			DialogManager.Param param	= DialogManager.createParam ();
@@ -707,7 +708,7 @@ namespace Sick{
 				param.cancel_index			= 2;
 				buttons						= new string[]{StringManager.Instance.get("WORD_SHARE"), StringManager.Instance.get("WORD_ASKING"), StringManager.Instance.get("WORD_RETRY")};
 			}else{
-				param.cancel_index			= 1;
+				param.cancel_index			= DialogManager.CANCEL_INDEX;
 				buttons						= new string[]{StringManager.Instance.get("WORD_SHARE"), StringManager.Instance.get("WORD_RETRY")};
 			}
 			param.buttonNames			= buttons;
